@@ -1,0 +1,10 @@
+namespace AlriDor.WebControls
+{
+
+    /// <summary>
+    /// Kontejner nevyžadující unikátnost.
+    /// </summary>
+    public class NamingTableCell : System.Web.UI.WebControls.TableCell, System.Web.UI.INamingContainer
+    {
+    }
+}
