@@ -123,10 +123,9 @@ namespace AlriDor.WebControls
 
             if (inItem is GridFilteringItem)
             {
-                // The filter cell is looked up by DataField, which only works when DataField
-                // matches this column's UniqueName. The as-cast gives null if the first control is
-                // not a TextBox.
-                TextBox textBox = (((GridFilteringItem)inItem)[this.DataField].Controls[0]) as TextBox;
+                // The cell being initialised is the filter cell. The as-cast gives null if the
+                // first control is not a TextBox.
+                TextBox textBox = (cell.Controls[0]) as TextBox;
                
                     textBox.Width = FilterControlWidth; 
                 textBox.CssClass = "rgFilterBox";

@@ -140,8 +140,8 @@ namespace AlriDor.WebControls
         public override GridColumn Clone()
         {
             GridMESColumn gridMesColumn = new GridMESColumn();
-            // Only the filtering, sorting and client-binding flags are copied on top of the base
-            // properties; DataField comes from the new constructor.
+            // The data field, filtering, sorting and client-binding flags are copied on top of the
+            // base properties.
             gridMesColumn.CopyBaseProperties((GridColumn)this);
             return (GridColumn)gridMesColumn;
         }
@@ -150,6 +150,7 @@ namespace AlriDor.WebControls
         {
             base.CopyBaseProperties(fromColumn);
             GridMESColumn gridMesColumn = (GridMESColumn)fromColumn;
+            this.DataField = gridMesColumn.DataField;
             this.AllowFiltering = gridMesColumn.AllowFiltering;
             this.AllowSorting = gridMesColumn.AllowSorting;
             this.ClientBinding = gridMesColumn.ClientBinding;

@@ -206,11 +206,11 @@ namespace AlriDor.WebControls
                 this.ConfirmSettings.Title = this.ConfirmTitle;
             }
 
-            // Without AutoPostBack, the notification is shown on the client by the _notifikace
-            // function registered in OnPreRender. With AutoPostBack it is shown from OnClick.
+            // Without AutoPostBack, the notification is shown on the client by this button's
+            // _notifikace function registered in OnPreRender. With AutoPostBack it is shown from OnClick.
             if (!this.AutoPostBack && !string.IsNullOrEmpty(NotifikaceText))
             {
-                this.OnClientLoad = "function(button, args){button.add_clicked(_notifikace)}";
+                this.OnClientLoad = "function(button, args){button.add_clicked(_notifikace" + this.ID + ")}";
             }
         }
 
@@ -234,15 +234,14 @@ namespace AlriDor.WebControls
 
             if (!string.IsNullOrEmpty(NotifikaceText))
             {
-                // The script key is per button ID, but the client function name _notifikace is the
-                // same for every button.
+                // The script key and the client function name are both per button ID.
                 string notifiName = "RNotif" + this.ID;
                 string message = string.Empty;
                 if (!AutoPostBack)
                 {
                     if (!Page.ClientScript.IsClientScriptBlockRegistered(notifiName))
                     {
-                        message = "function _notifikace(sender, args)";
+                        message = "function _notifikace" + this.ID + "(sender, args)";
                         message += "{KSMaster.NotifikaceInfo('" + NotifikaceText + "');}";
 
                         ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), notifiName, message, true);

@@ -154,9 +154,12 @@ namespace AlriDor.WebControls
                         }
                         this.DateInput.ClientEvents.OnValueChanged = "TRadDatePickerSelected";
                     }
-                    // Without a linked grid, an empty script is registered, which still takes the
-                    // key for the page.
-                    this.Page.ClientScript.RegisterClientScriptBlock(this.Page.GetType(), "TRadDatePicker", script, true);
+                    // Without a linked grid nothing is registered, so the key stays free for a
+                    // grid-linked picker rendered later.
+                    if (script != "")
+                    {
+                        this.Page.ClientScript.RegisterClientScriptBlock(this.Page.GetType(), "TRadDatePicker", script, true);
+                    }
                 }
             }
         }

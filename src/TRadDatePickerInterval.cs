@@ -139,6 +139,15 @@ namespace AlriDor.WebControls
         /// uses the same key.
         /// </summary>
         private static readonly object _eventSelectedDateChanged = new object();
+
+        /// <summary>
+        /// Raised when either picker's date changes.
+        /// </summary>
+        public event SelectedDateChangedEventHandler SelectedDateChanged
+        {
+            add { Events.AddHandler(_eventSelectedDateChanged, value); }
+            remove { Events.RemoveHandler(_eventSelectedDateChanged, value); }
+        }
         #endregion
 
         #region Propertis

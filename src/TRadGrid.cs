@@ -318,9 +318,8 @@ namespace AlriDor.WebControls
 
             // If the existing handler already contains the pre- or post-script, it is dropped and
             // only the new script is used, so running this on every render does not wrap the
-            // handler again and again. Because Contains("") is always true, passing an empty
-            // script also drops the existing handler.
-            if (funkceKRozsireni.Contains(preScript) || funkceKRozsireni.Contains(postScript))
+            // handler again and again. Only a non-empty script counts in this check.
+            if ((preScript != "" && funkceKRozsireni.Contains(preScript)) || (postScript != "" && funkceKRozsireni.Contains(postScript)))
             {
                 funkceKRozsireni = "";
             }
@@ -1202,6 +1201,7 @@ namespace AlriDor.WebControls
 
         public void SaveUserSetting()
         {
+            this.SaveGridSetting();
         }
 
         [Description("Smaze filtry nastavene v gridu")]
@@ -1261,9 +1261,9 @@ namespace AlriDor.WebControls
                                             {
                                                 int hours = (int)minutes;
                                                 // The fractional hour is turned back into whole
-                                                // minutes and truncated, so "95" gives 1.58333 hours
+                                                // minutes and rounded, so "95" gives 1.58333 hours
                                                 // and is shown as "1:35".
-                                                int remainingMinutes = (int)((minutes - hours) * 60);
+                                                int remainingMinutes = (int)Math.Round((minutes - hours) * 60);
                                                 return $"{hours}:{remainingMinutes:D2}";
                                             }
                                             else

@@ -1,0 +1,29 @@
+using System;
+using Newtonsoft.Json;
+
+namespace AlriDor.WebControls
+{
+    /// <summary>
+    /// Základ stavů filtru gridu (DateS, Strediska, PracovniPomery, Deleni); grid se neserializuje.
+    /// </summary>
+    [Serializable]
+    public abstract class GridFiltr
+    {
+        [NonSerialized, JsonIgnore]
+        private TRadGrid _grid;
+
+        protected GridFiltr()
+        {
+        }
+
+        protected GridFiltr(TRadGrid grid)
+        {
+            _grid = grid;
+        }
+
+        public void SetParentGrid(TRadGrid grid)
+        {
+            _grid = grid;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace AlriDor.Obecne
+{
+    /// <summary>
+    /// Seznam textů.
+    /// </summary>
+    public class StringList : List<string>
+    {
+    }
+}

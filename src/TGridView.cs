@@ -1,0 +1,17 @@
+using System.Web.UI.WebControls;
+
+namespace AlriDor.WebControls
+{
+    /// <summary>
+    /// GridView, který umí zobrazit záhlaví i bez řádků.
+    /// </summary>
+    public class TGridView : GridView
+    {
+        /// <summary>Zobrazit záhlaví tabulky, i když nejsou žádné řádky.</summary>
+        public bool ShowEmptyTable
+        {
+            get { return ShowHeaderWhenEmpty; }
+            set { ShowHeaderWhenEmpty = value; }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Web.UI.WebControls;
+
+namespace AlriDor.WebControls
+{
+    /// <summary>
+    /// Popisek.
+    /// </summary>
+    public class TLabel : Label
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace AlriDor
+{
+    /// <summary>
+    /// Způsob zobrazení času: desetinné hodiny nebo hodiny:minuty.
+    /// </summary>
+    public enum VyjadreniCasuEnum
+    {
+        Decimalni,
+        HodinyMinuty
+    }
+}
