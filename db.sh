@@ -8,6 +8,7 @@ read -r ver name _ < <(pg_lsclusters -h | head -n 1)
 sql() { runuser -u postgres -- psql -v ON_ERROR_STOP=1 -qAt "$@"; }
 [ "$(sql -c "select 1 from pg_roles where rolname='alridor'")" = 1 ] || sql -c "create role alridor login password 'alridor'"
 [ "$(sql -c "select 1 from pg_database where datname='alridor'")" = 1 ] || sql -c "create database alridor owner alridor"
+export PGOPTIONS="-c client_min_messages=warning"
 for f in "$here/src/schema.sql" "$@"; do
     PGPASSWORD=alridor psql -h localhost -U alridor -d alridor -v ON_ERROR_STOP=1 -q -f "$f"
 done

@@ -229,7 +229,7 @@ namespace Telerik.Web.UI
             if (ConfirmText != "")
             {
                 b.OnClientClick = "if(!confirm('" + System.Web.HttpUtility.JavaScriptStringEncode(ConfirmText) + "'))return false;";
-                b.Attributes["data-confirmtitle"] = ConfirmTitle;
+                if (ConfirmTitle != "") b.Attributes["data-confirmtitle"] = ConfirmTitle;
             }
             cell.Controls.Add(b);
         }

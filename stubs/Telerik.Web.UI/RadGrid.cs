@@ -140,16 +140,19 @@ namespace Telerik.Web.UI
                     if (!g.Canceled) v.GroupByExpressions.Add(g.Expression);
                     break;
                 case "BatchEdit": OnBatchEditCommand(new GridBatchEditingEventArgs()); break;
-                case ExportToExcelCommandName: Export(); return;
+                case ExportToExcelCommandName: IsExporting = true; break;
             }
             Rebind();
         }
 
-        /// <summary>Builds the items again with IsExporting set and writes the data cells out as an HTML table for Excel.</summary>
-        void Export()
+        /// <summary>After an export command (items built again with IsExporting set) writes the data cells out as an HTML table for Excel.</summary>
+        protected override void Render(HtmlTextWriter writer)
         {
-            IsExporting = true;
-            Rebind();
+            if (!IsExporting)
+            {
+                base.Render(writer);
+                return;
+            }
             var cols = Columns.Where(c => c.Visible && c.Exportable).ToList();
             var table = new ExportTable();
             var es = new ExportStructure();
@@ -161,7 +164,7 @@ namespace Telerik.Web.UI
                     var cell = d[c.UniqueName];
                     OnExcelExportCellFormatting(new ExcelExportCellFormattingEventArgs(c, cell));
                     object v = c is GridBoundColumn b && b.DataField != "" ? DataBinder.Eval(d.DataItem, b.DataField)
-                        : cell.Text != "" ? System.Web.HttpUtility.HtmlDecode(cell.Text) : string.Concat(cell.Controls.OfType<ITextControl>().Select(t => t.Text));
+                        : System.Web.HttpUtility.HtmlDecode(cell.Text != "" ? cell.Text : string.Concat(cell.Controls.OfType<ITextControl>().Select(t => t.Text)));
                     table.Cells.Add(new ExportCell { Value = v is DBNull ? null : v });
                     cells.Add(cell);
                 }

@@ -74,6 +74,13 @@ namespace AlriDor.WebControls.Tests
             }
 
             public override void SendResponseFromMemory(byte[] data, int length) => Output.Write(data, 0, length);
+
+            public override void SendResponseFromMemory(IntPtr data, int length)
+            {
+                var bytes = new byte[length];
+                System.Runtime.InteropServices.Marshal.Copy(data, bytes, 0, length);
+                Output.Write(bytes, 0, length);
+            }
             public override void EndOfRequest() => Done.Set();
         }
     }
@@ -101,20 +108,35 @@ namespace AlriDor.WebControls.Tests
                     if (_host == null)
                     {
                         string bin = AppDomain.CurrentDomain.BaseDirectory;
-                        _site = Path.Combine(bin, "site") + "/";
+                        _site = Path.Combine(bin, "web") + "/";
                         Directory.CreateDirectory(_site + "bin");
                         foreach (string dll in Directory.GetFiles(bin, "*.dll"))
                         {
                             File.Copy(dll, _site + "bin/" + Path.GetFileName(dll), true);
                         }
-                        foreach (string file in Directory.GetFiles(Path.Combine(bin, "Site")))
+                        foreach (string file in Directory.GetFiles(Path.Combine(bin, "Site"), "*", SearchOption.AllDirectories))
                         {
-                            File.Copy(file, _site + Path.GetFileName(file), true);
+                            string target = _site + file.Substring(Path.Combine(bin, "Site").Length + 1);
+                            Directory.CreateDirectory(Path.GetDirectoryName(target));
+                            File.Copy(file, target, true);
                         }
+                        Db("TRUNCATE uzivatelske_nastaveni, nastaveni_gridu");
                         _host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", _site);
                     }
                     return _host;
                 }
+            }
+        }
+
+        /// <summary>Runs SQL on the test database (@p0, @p1, … are the values) and gives the first value.</summary>
+        public static object Db(string sql, params object[] values)
+        {
+            using (var con = new Npgsql.NpgsqlConnection(ConnectionString))
+            using (var cmd = new Npgsql.NpgsqlCommand(sql, con))
+            {
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("p" + i, values[i]);
+                con.Open();
+                return cmd.ExecuteScalar();
             }
         }
 
