@@ -26,4 +26,28 @@ namespace AlriDor.WebControls
             _grid = grid;
         }
     }
+
+    /// <summary>
+    /// Číselný stav filtru gridu (Strediska, PracovniPomery, Deleni), výchozí 0.
+    /// </summary>
+    [Serializable]
+    public abstract class GridFiltrCislo : GridFiltr
+    {
+        private int _value;
+
+        protected GridFiltrCislo()
+        {
+        }
+
+        protected GridFiltrCislo(TRadGrid grid) : base(grid)
+        {
+        }
+
+        public int GetValueInt => _value;
+
+        public int SetValue
+        {
+            set { _value = value; }
+        }
+    }
 }

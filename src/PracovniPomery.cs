@@ -3,26 +3,17 @@ using System;
 namespace AlriDor.WebControls
 {
     /// <summary>
-    /// Vybrané pracovní poměry gridu (číslo, výchozí 0).
+    /// Vybrané pracovní poměry gridu.
     /// </summary>
     [Serializable]
-    public class PracovniPomery : GridFiltr
+    public class PracovniPomery : GridFiltrCislo
     {
-        private int _value;
-
         public PracovniPomery()
         {
         }
 
         public PracovniPomery(TRadGrid grid) : base(grid)
         {
-        }
-
-        public int GetValueInt => _value;
-
-        public int SetValue
-        {
-            set { _value = value; }
         }
     }
 }
