@@ -7,6 +7,12 @@ namespace AlriDor.WebControls
     /// </summary>
     public class TGridView : GridView
     {
+        /// <summary>Sloupce definuje ten, kdo grid používá; automatické se negenerují.</summary>
+        public TGridView()
+        {
+            AutoGenerateColumns = false;
+        }
+
         /// <summary>Zobrazit záhlaví tabulky, i když nejsou žádné řádky.</summary>
         public bool ShowEmptyTable
         {

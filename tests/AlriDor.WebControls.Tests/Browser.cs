@@ -88,7 +88,7 @@ namespace AlriDor.WebControls.Tests
     /// <summary>One browser with its own session, on the shared test site.</summary>
     public sealed class Browser
     {
-        public const string ConnectionString = "Host=localhost;Database=alridor;Username=alridor;Password=alridor";
+        public const string ConnectionString = "Host=localhost;Database=alridor_test;Username=alridor;Password=alridor";
         private static readonly object Lock = new object();
         private static SiteHost _host;
         private static string _site;
