@@ -23,6 +23,8 @@ http {
         listen 127.0.0.1:$port;
         root $here;
         index Default.aspx;
+        # Employee photos are a page of the larger program: the example answers with the blank dot.
+        rewrite ^/Obecne/EmployeePhoto\.aspx$ /Images/TransparentDot.png;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_index Default.aspx;
