@@ -12,25 +12,23 @@ namespace Telerik.Web.UI
         public string ToolTip { get; set; }
     }
 
-    /// <summary>Keeps the marked days; renders those of the focused month as spans with their tooltips.</summary>
+    /// <summary>Keeps the marked days; renders them as spans with their tooltips.</summary>
     public class RadCalendar : WebControl
     {
         public RadCalendar() : base(HtmlTextWriterTag.Div) { }
 
         public List<RadCalendarDay> SpecialDays { get; } = new List<RadCalendarDay>();
-        public DateTime FocusedDate { get; set; } = DateTime.Today;
 
         protected override void RenderContents(HtmlTextWriter w)
         {
             foreach (RadCalendarDay d in SpecialDays)
-                if (d.Date.Year == FocusedDate.Year && d.Date.Month == FocusedDate.Month)
-                {
-                    w.AddAttribute("title", d.ToolTip);
-                    w.AddAttribute("data-date", d.Date.ToString("yyyy-MM-dd"));
-                    w.RenderBeginTag(HtmlTextWriterTag.Span);
-                    w.Write(d.Date.Day);
-                    w.RenderEndTag();
-                }
+            {
+                w.AddAttribute("title", d.ToolTip);
+                w.AddAttribute("data-date", d.Date.ToString("yyyy-MM-dd"));
+                w.RenderBeginTag(HtmlTextWriterTag.Span);
+                w.Write(d.Date.Day);
+                w.RenderEndTag();
+            }
         }
     }
 }

@@ -89,12 +89,6 @@ namespace Telerik.Web.UI
             return base.SaveViewState();
         }
 
-        protected override void OnPreRender(EventArgs e)
-        {
-            base.OnPreRender(e);
-            Calendar.FocusedDate = SelectedDate ?? DateTime.Today;
-        }
-
         protected override void AddAttributesToRender(HtmlTextWriter w)
         {
             if (!string.IsNullOrEmpty(ClientEvents.OnDateSelected)) w.AddAttribute("data-ondateselected", ClientEvents.OnDateSelected);

@@ -15,12 +15,21 @@
                 ddl.Items.Add(new ListItem(v.ToUpper(), v));
                 cbl.Items.Add(new ListItem(v.ToUpper(), v));
             }
+            foreach (var c in new[] { cbx1, cbx2 })
+            {
+                c.DataSource = new[] { "a", "b" };
+                c.DataBind();
+            }
+            cbl2.DataSource = new[] { "1", "11", "2" };
+            cbl2.DataBind();
         }
+        reqv.Enabled = Request.QueryString["req"] != null;
     }
 
     protected void Page_PreRender(object sender, EventArgs e)
     {
         flags.Text = "bezMes=" + AlriDor.Globals.VyjmoutMimoevStav + ";primi=" + AlriDor.Globals.JenPrimiPodrizeni;
+        vals.Text = cbl2.SelectedValues;
     }
 </script>
 <html><head runat="server"><title>Inputs</title></head><body><form runat="server">
@@ -37,4 +46,9 @@
 <ks:TRadDropDownList ID="ddl" runat="server" UseSaveSetting="true" />
 <ks:TCheckBoxList ID="cbl" runat="server" UseSaveSetting="true" />
 <asp:Label ID="flags" runat="server" />
+<ks:TRadComboBox ID="cbx1" runat="server" AllowCustomText="true" SelectedValue="x" />
+<ks:TRadComboBox ID="cbx2" runat="server" SelectedValue="x" />
+<ks:TCheckBoxList ID="cbl2" runat="server" SelectedValues="11,2" />
+<asp:Label ID="vals" runat="server" />
+<asp:TextBox ID="req" runat="server" /><asp:RequiredFieldValidator ID="reqv" runat="server" ControlToValidate="req" />
 </form></body></html>

@@ -1,0 +1,96 @@
+using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace AlriDor.WebControls.Tests
+{
+    /// <summary>Date pickers, interval, calendar and calendar extender (jobs 17-20).</summary>
+    public class DateTests
+    {
+        private static readonly string Today = DateTime.Today.ToString("d.M.yyyy", CultureInfo.InvariantCulture);
+
+        private static string Value(string html, string name) =>
+            Regex.Match(html, "name=\"" + Regex.Escape(name) + "\" value=\"([^\"]*)\"").Groups[1].Value;
+
+        private static string Setting(int user) =>
+            (string)Browser.Db("SELECT hodnota FROM nastaveni_gridu WHERE klic = @p0", user + ";~/Dates.aspx;grid_setting");
+
+        [Fact]
+        public void PickerShowsItsFormatClampsToMinAndMaxAndRequiresADate()
+        {
+            var b = new Browser();
+            b.Get("Dates.aspx?user=30");
+            Assert.Equal("2024-03-05", Value(b.Html, "pickerEn"));
+            Assert.Contains("title=\"Štědrý den\"", Regex.Match(b.Html, "id=\"plain_calendar\".*?</div>", RegexOptions.Singleline).Value);
+            b.Post("", "", ("check", "OK"));
+            Assert.Matches("id=\"plain_plain_validator\" style=\"color:Red;\">\\[%Povinná položka%\\]<", b.Html);
+            foreach (var (posted, shown) in new[] { ("05.03.2024", "5.3.2024"), ("1.1.1900", "1.1.1960"), ("1.1.2099", "31.12.2030") })
+            {
+                b.Post("", "", ("plain", posted));
+                Assert.Equal(shown, Value(b.Html, "plain"));
+            }
+        }
+
+        [Fact]
+        public void LinkedPickerSetsTheGridDateWhichIsSavedAndReadOnTheNextVisit()
+        {
+            var b = new Browser();
+            b.Get("Dates.aspx?user=31");
+            b.Post("", "", ("linked", "5.3.2024"));
+            Assert.Contains("datumOd=\"2024-03-05\" datumDo=\"2024-03-05\"", b.Html);
+            Assert.Contains("\"SelectedDatumOd\":\"2024-03-05", Setting(31));
+            Assert.Equal("5.3.2024", Value(new Browser().Get("Dates.aspx?user=31"), "linked"));
+        }
+
+        // Issue 6, fault 5: the unlinked picker "plain" renders first and took the script's key.
+        [Fact]
+        public void GridLinkedPickerAfterAnUnlinkedOneGetsItsScript()
+        {
+            string html = new Browser().Get("Dates.aspx?user=32");
+            Assert.Contains("var grid_id = 'grid';\nfunction TRadDatePickerSelected() {\nvar Picker = $find('linked');", html);
+            Assert.Contains("name=\"linked\" value=\"" + Today + "\" data-onvaluechanged=\"TRadDatePickerSelected\"", html);
+        }
+
+        [Fact]
+        public void IntervalShowsTodayInReadOnlyPickersAndSavesTheLinkedGridsRange()
+        {
+            var b = new Browser();
+            b.Get("Dates.aspx?user=33");
+            Assert.Matches("\\[%Od%\\]:</span></td><td><span data-ondateselected=\"iv_OnDateSelected\"[^>]*><input type=\"text\" name=\"iv\\$PickerOd\" value=\"" + Today + "\" readonly", b.Html);
+            Assert.Contains("[%Do%]:</span></td><td><span data-ondateselected=\"iv_OnDateSelected\"", b.Html);
+            Assert.Contains("function iv_OnDateSelected(sender, eventArgs) {\nvar datePicker_od = $find('iv_PickerOd');\nvar datePicker_do = $find('iv_PickerDo');", b.Html);
+            Assert.Contains("var grid_id = 'grid';\nfunction ivg_OnDateSelected(", b.Html);
+            b.Post("", "", ("ivg$PickerOd", "1.3.2024"));
+            b.Post("", "", ("ivg$PickerDo", "20.3.2024"));
+            Assert.Contains("datumOd=\"2024-03-01\" datumDo=\"2024-03-20\"", b.Html);
+            Assert.Contains("\"SelectedDatumOd\":\"2024-03-01T00:00:00\",\"SelectedDatumDo\":\"2024-03-20", Setting(33));
+            Assert.Equal("20.3.2024", Value(new Browser().Get("Dates.aspx?user=33"), "ivg$PickerDo"));
+        }
+
+        // Issue 6, fault 3: the interval had no SelectedDateChanged event for the page to subscribe to.
+        [Fact]
+        public void IntervalTellsThePageWhenADateChanges()
+        {
+            var b = new Browser();
+            b.Get("Dates.aspx?user=34");
+            b.Post("", "", ("iv$PickerDo", "20.3.2024"));
+            Assert.Contains("<span id=\"changed\">20.3.2024</span>", b.Html);
+        }
+
+        [Fact]
+        public void CalendarMarksHolidays()
+        {
+            string html = new Browser().Get("Dates.aspx?user=35");
+            Assert.Contains("title=\"Štědrý den\" data-date=\"" + DateTime.Today.Year + "-12-24\"", Regex.Match(html, "<div id=\"cal\">.*?</div>", RegexOptions.Singleline).Value);
+        }
+
+        [Fact]
+        public void CalendarExtenderTakesTheFormatSettingOrTheCulturesPattern()
+        {
+            string html = new Browser().Get("Dates.aspx?user=35");
+            Assert.Contains("data-targetcontrolid=\"tb\" data-format=\"" + CultureInfo.GetCultureInfo("cs-CZ").DateTimeFormat.ShortDatePattern + "\"", html);
+            Assert.Contains("data-targetcontrolid=\"\" data-format=\"yyyy-MM-dd\"", html);
+        }
+    }
+}
