@@ -17,9 +17,9 @@ namespace AlriDor.WebControls.Tests
     {
         public override object InitializeLifetimeService() => null;
 
-        public string[] Process(string page, string query, string body, string cookie)
+        public string[] Process(string page, string query, string body, string cookie, bool async)
         {
-            var wr = new Request(page, query, body, cookie);
+            var wr = new Request(page, query, body, cookie, async);
             HttpRuntime.ProcessRequest(wr);
             wr.Done.WaitOne(60000);
             return new[] { wr.Status.ToString(), Encoding.UTF8.GetString(wr.Output.ToArray()), wr.Cookie, wr.Headers.ToString() };
@@ -29,14 +29,16 @@ namespace AlriDor.WebControls.Tests
         {
             private readonly byte[] _body;
             private readonly string _cookie;
+            private readonly bool _async;
             public readonly MemoryStream Output = new MemoryStream();
             public readonly StringBuilder Headers = new StringBuilder();
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public int Status = 200;
             public string Cookie;
 
-            public Request(string page, string query, string body, string cookie) : base(page, query, TextWriter.Null)
+            public Request(string page, string query, string body, string cookie, bool async) : base(page, query, TextWriter.Null)
             {
+                _async = async;
                 _body = body == null ? null : Encoding.UTF8.GetBytes(body);
                 _cookie = cookie;
             }
@@ -58,6 +60,9 @@ namespace AlriDor.WebControls.Tests
                 }
                 return base.GetKnownRequestHeader(index);
             }
+
+            public override string[][] GetUnknownRequestHeaders() =>
+                _async ? new[] { new[] { "X-MicrosoftAjax", "Delta=true" } } : null;
 
             public override void SendStatus(int statusCode, string statusDescription) => Status = statusCode;
 
@@ -98,6 +103,9 @@ namespace AlriDor.WebControls.Tests
         public string Html { get; private set; }
         public string Headers { get; private set; }
         public int Status { get; private set; }
+
+        /// <summary>Posts as an UpdatePanel does (an async postback).</summary>
+        public bool Async { get; set; }
 
         private static SiteHost Host
         {
@@ -169,7 +177,7 @@ namespace AlriDor.WebControls.Tests
         {
             _page = page;
             string[] parts = page.Split(new[] { '?' }, 2);
-            string[] r = Host.Process(parts[0], parts.Length > 1 ? parts[1] : "", body, _cookie);
+            string[] r = Host.Process(parts[0], parts.Length > 1 ? parts[1] : "", body, _cookie, Async);
             Status = int.Parse(r[0]);
             Html = r[1];
             _cookie = r[2] ?? _cookie;

@@ -75,6 +75,19 @@ namespace AlriDor.WebControls.Tests
         }
 
         [Fact]
+        public void AnAsyncPostBackSkipsScriptsAndAddsStylesClientSide()
+        {
+            var b = new Browser();
+            b.Get("Others.aspx");
+            b.Async = true;
+            b.Post("", "", ("sm", "up|hledej"), ("hledej", ""));
+            Assert.Contains("|updatePanel|up|", b.Html);
+            Assert.DoesNotContain("a.js", b.Html);
+            Assert.Single(Regex.Matches(b.Html, Regex.Escape("var href = '/a.css?v=31298';")).Cast<Match>());
+            Assert.DoesNotContain("<link", b.Html);
+        }
+
+        [Fact]
         public void ScriptRegistrationChecksItsArguments()
         {
             Assert.Equal("url", Assert.Throws<ArgumentNullException>(() => TRegisteredScripts.AddScriptToPage(new Page(), " ", "k")).ParamName);

@@ -24,13 +24,13 @@
     }
 </script>
 <html><head runat="server"><title>Others</title></head><body><form runat="server">
-<asp:ScriptManager runat="server" />
+<asp:ScriptManager ID="sm" runat="server" />
 <ks:TCustomValidator ID="v1" runat="server" MaxLength="5" />
 <ks:TCustomValidator ID="v2" runat="server" MaxLength="5" />
 <ks:TCustomValidator ID="v3" runat="server" MaxLength="10" />
 <ks:TBinaryImage ID="img" runat="server" />
 <ks:ProgressPanel ID="prog" runat="server" />
-<asp:TextBox ID="q" runat="server" /><asp:Button ID="hledej" runat="server" OnClick="hledej_Click" />
+<asp:UpdatePanel ID="up" runat="server"><ContentTemplate><asp:TextBox ID="q" runat="server" /><asp:Button ID="hledej" runat="server" OnClick="hledej_Click" /></ContentTemplate></asp:UpdatePanel>
 <ks:SearchZamPanel ID="zam" runat="server" />
 <asp:Label ID="vybrany" runat="server" />
 </form></body></html>
