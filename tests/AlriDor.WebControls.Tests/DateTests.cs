@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -81,8 +82,11 @@ namespace AlriDor.WebControls.Tests
         [Fact]
         public void CalendarMarksHolidays()
         {
-            string html = new Browser().Get("Dates.aspx?user=35");
-            Assert.Contains("title=\"Štědrý den\" data-date=\"" + DateTime.Today.Year + "-12-24\"", Regex.Match(html, "<div id=\"cal\">.*?</div>", RegexOptions.Singleline).Value);
+            string html = Regex.Match(new Browser().Get("Dates.aspx?user=35"), "<div id=\"cal\">.*?</div>", RegexOptions.Singleline).Value;
+            Assert.Contains("title=\"Den vzniku samostatného československého státu\" data-date=\"" + DateTime.Today.Year + "-10-28\"", html);
+            var easterMondays = Regex.Matches(html, "title=\"Velikonoční pondělí\" data-date=\"([^\"]+)\"").Cast<Match>().Select(m => DateTime.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
+            Assert.Equal(10, easterMondays.Count);
+            Assert.All(easterMondays, d => Assert.True(d.DayOfWeek == DayOfWeek.Monday && d.Month >= 3 && d.Month <= 4));
         }
 
         [Fact]
