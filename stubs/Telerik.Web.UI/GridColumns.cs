@@ -82,9 +82,13 @@ namespace Telerik.Web.UI
             return c;
         }
 
+        static readonly string[] BaseKeys = { "UniqueName", "HeaderText", "HeaderTooltip", "SortExpression", "cff", "cfv", "FilterControlWidth",
+            "FilterControlAltText", "FilterImageToolTip", "Visible", "Exportable", "Groupable" };
+
+        /// <summary>Copies this class's own properties; a derived class copies its own on top.</summary>
         protected internal virtual void CopyBaseProperties(GridColumn from)
         {
-            foreach (string k in from.ViewState.Keys) ViewState[k] = from.ViewState[k];
+            foreach (string k in BaseKeys) if (from.ViewState[k] != null) ViewState[k] = from.ViewState[k];
             _type = from._type;
             FilterTemplate = from.FilterTemplate;
             ItemStyle.CopyFrom(from.ItemStyle);

@@ -24,10 +24,10 @@ namespace Telerik.Web.UI
 
     public class GridClientEvents
     {
-        public string OnCommand { get; set; }
-        public string OnBatchEditOpening { get; set; }
-        public string OnRowDeleting { get; set; }
-        public string OnColumnCreated { get; set; }
+        public string OnCommand { get; set; } = "";
+        public string OnBatchEditOpening { get; set; } = "";
+        public string OnRowDeleting { get; set; } = "";
+        public string OnColumnCreated { get; set; } = "";
     }
 
     public class GridClientSettings

@@ -153,8 +153,8 @@ namespace Telerik.Web.UI
                 CommandItemTemplate?.InstantiateIn(cell);
                 Add(ci, true);
             }
-            Add(Cells(new GridHeaderItem { ItemType = GridItemType.Header }), false);
-            if (AllowFilteringByColumn) Add(Cells(new GridFilteringItem { ItemType = GridItemType.FilteringItem, CssClass = "rgFilterRow" }), false);
+            Add(new GridHeaderItem { ItemType = GridItemType.Header }, false, true);
+            if (AllowFilteringByColumn) Add(new GridFilteringItem { ItemType = GridItemType.FilteringItem, CssClass = "rgFilterRow" }, false, true);
 
             string lastKey = null;
             for (int i = 0; i < rows.Count; i++)
@@ -173,20 +173,23 @@ namespace Telerik.Web.UI
                 }
                 bool alt = i % 2 == 1;
                 var d = new GridDataItem { DataItem = row, ItemIndex = i, ItemType = alt ? GridItemType.AlternatingItem : GridItemType.Item, CssClass = alt ? "rgAltRow" : "rgRow" };
-                Cells(d);
-                Add(d, false);
+                Add(d, false, true);
                 Items.Add(d);
                 d.DataBind();
                 foreach (GridTableCell c in d.Cells) c.Column.PrepareCell(c, d);
             }
-            if (ShowFooter) Add(Cells(new GridFooterItem { ItemType = GridItemType.Footer, CssClass = "rgFooter" }), false);
+            if (ShowFooter) Add(new GridFooterItem { ItemType = GridItemType.Footer, CssClass = "rgFooter" }, false, true);
             g.OnDataBound(EventArgs.Empty);
         }
 
-        GridItem Cells(GridItem item)
+        /// <summary>Adds the item, then its cells (each in the item before its column's InitializeCell), then raises ItemCreated.</summary>
+        void Add(GridItem item, bool keepViewState, bool cells = false)
         {
             item.OwnerTableView = this;
-            for (int i = 0; i < Columns.Count; i++)
+            item.ID = "i" + Controls.Count;
+            item.EnableViewState = keepViewState;
+            Controls.Add(item);
+            for (int i = 0; cells && i < Columns.Count; i++)
             {
                 var col = Columns[i];
                 var cell = item is GridHeaderItem ? new GridTableHeaderCell() : new GridTableCell();
@@ -196,15 +199,6 @@ namespace Telerik.Web.UI
                 item.Named[col.UniqueName] = cell;
                 col.InitializeCell(cell, i, item);
             }
-            return item;
-        }
-
-        void Add(GridItem item, bool keepViewState)
-        {
-            item.OwnerTableView = this;
-            item.ID = "i" + Controls.Count;
-            item.EnableViewState = keepViewState;
-            Controls.Add(item);
             OwnerGrid.OnItemCreated(new GridItemEventArgs(item));
         }
 

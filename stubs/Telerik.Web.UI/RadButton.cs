@@ -26,7 +26,7 @@ namespace Telerik.Web.UI
         public bool CausesValidation { get; set; } = true;
         public string CommandName { get; set; } = "";
         public string OnClientLoad { get; set; }
-        public string OnClientClicking { get; set; }
+        public string OnClientClicking { get; set; } = "";
         public ButtonIcon Icon { get; } = new ButtonIcon();
         public ButtonImage Image { get; } = new ButtonImage();
         public ButtonConfirmSettings ConfirmSettings { get; } = new ButtonConfirmSettings();
