@@ -150,15 +150,20 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridBoundColumn : GridColumn
+    /// <summary>A column whose filtering and sorting can be switched off.</summary>
+    public abstract class GridFilterableColumn : GridColumn
+    {
+        public bool AllowFiltering { get => Get("AllowFiltering", true); set => Set("AllowFiltering", value); }
+        public bool AllowSorting { get => Get("AllowSorting", true); set => Set("AllowSorting", value); }
+        public override bool SupportsFiltering() => AllowFiltering;
+        protected internal override bool Sortable => AllowSorting && base.Sortable;
+    }
+
+    public class GridBoundColumn : GridFilterableColumn
     {
         public string DataField { get => Get("DataField", ""); set => Set("DataField", value); }
         public string DataFormatString { get => Get("DataFormatString", ""); set => Set("DataFormatString", value); }
-        public bool AllowFiltering { get => Get("AllowFiltering", true); set => Set("AllowFiltering", value); }
-        public bool AllowSorting { get => Get("AllowSorting", true); set => Set("AllowSorting", value); }
         internal override string Field => DataField == "" ? null : DataField;
-        public override bool SupportsFiltering() => AllowFiltering;
-        protected internal override bool Sortable => AllowSorting && base.Sortable;
 
         public override void InitializeCell(TableCell cell, int columnIndex, GridItem inItem)
         {
@@ -197,17 +202,13 @@ namespace Telerik.Web.UI
             => cell.Controls.Count > 0 && cell.Controls[0] is RadDatePicker p ? p.SelectedDate?.ToString() ?? "" : base.GetCurrentFilterValueFromControl(cell);
     }
 
-    public class GridTemplateColumn : GridColumn
+    public class GridTemplateColumn : GridFilterableColumn
     {
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridItem))]
         public ITemplate ItemTemplate { get; set; }
         public string DataField { get => Get("DataField", ""); set => Set("DataField", value); }
-        public bool AllowFiltering { get => Get("AllowFiltering", true); set => Set("AllowFiltering", value); }
-        public bool AllowSorting { get => Get("AllowSorting", true); set => Set("AllowSorting", value); }
         public bool ReadOnly { get => Get("ReadOnly", false); set => Set("ReadOnly", value); }
         internal override string Field => DataField == "" ? null : DataField;
-        public override bool SupportsFiltering() => AllowFiltering;
-        protected internal override bool Sortable => AllowSorting && base.Sortable;
 
         public override void InitializeCell(TableCell cell, int columnIndex, GridItem inItem)
         {
@@ -240,14 +241,10 @@ namespace Telerik.Web.UI
     }
 
     /// <summary>An Image per row whose URL is FormatDataImageUrlValue(values of DataImageUrlFields).</summary>
-    public class GridImageColumn : GridColumn
+    public class GridImageColumn : GridFilterableColumn
     {
         [TypeConverter(typeof(StringArrayConverter))] public string[] DataImageUrlFields { get; set; } = new string[0];
         public string DataImageUrlFormatString { get => Get("DataImageUrlFormatString", ""); set => Set("DataImageUrlFormatString", value); }
-        public bool AllowFiltering { get => Get("AllowFiltering", true); set => Set("AllowFiltering", value); }
-        public bool AllowSorting { get => Get("AllowSorting", true); set => Set("AllowSorting", value); }
-        public override bool SupportsFiltering() => AllowFiltering;
-        protected internal override bool Sortable => AllowSorting && base.Sortable;
 
         protected virtual string FormatDataImageUrlValue(object[] dataUrlValues) => string.Format(DataImageUrlFormatString, dataUrlValues);
 
