@@ -55,13 +55,13 @@ namespace Telerik.Web.UI
         public bool Exportable { get => Get("Exportable", true); set => Set("Exportable", value); }
         public bool Groupable { get => Get("Groupable", true); set => Set("Groupable", value); }
 
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridItem))]
+        [TemplateContainer(typeof(GridItem))]
         public ITemplate FilterTemplate { get; set; }
-        [PersistenceMode(PersistenceMode.InnerProperty)] public TableItemStyle ItemStyle { get; } = new TableItemStyle();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public TableItemStyle HeaderStyle { get; } = new TableItemStyle();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public TableItemStyle FooterStyle { get; } = new TableItemStyle();
+        public TableItemStyle ItemStyle { get; } = new TableItemStyle();
+        public TableItemStyle HeaderStyle { get; } = new TableItemStyle();
+        public TableItemStyle FooterStyle { get; } = new TableItemStyle();
 
-        protected internal virtual bool Sortable => SortExpression != "";
+        protected virtual bool Sortable => SortExpression != "";
         public virtual bool SupportsFiltering() => false;
         public virtual void Initialize() { }
         protected virtual void OnColumnChanged() { }
@@ -86,7 +86,7 @@ namespace Telerik.Web.UI
             "FilterControlAltText", "FilterImageToolTip", "Visible", "Exportable", "Groupable" };
 
         /// <summary>Copies this class's own properties; a derived class copies its own on top.</summary>
-        protected internal virtual void CopyBaseProperties(GridColumn from)
+        protected virtual void CopyBaseProperties(GridColumn from)
         {
             foreach (string k in BaseKeys) if (from.ViewState[k] != null) ViewState[k] = from.ViewState[k];
             _type = from._type;
@@ -112,19 +112,22 @@ namespace Telerik.Web.UI
             }
         }
 
-        protected internal virtual void SetupFilterControls(TableCell cell)
+        protected virtual void SetupFilterControls(TableCell cell)
         {
             if (FilterTemplate != null) FilterTemplate.InstantiateIn(cell);
             else cell.Controls.Add(new TextBox { CssClass = "rgFilterBox", Width = FilterControlWidth, ToolTip = FilterControlAltText });
         }
 
-        protected internal virtual void SetCurrentFilterValueToControl(TableCell cell)
+        protected virtual void SetCurrentFilterValueToControl(TableCell cell)
         {
-            if (cell.Controls.Count > 0 && cell.Controls[0] is TextBox t) t.Text = CurrentFilterValue;
+            if (First(cell) is TextBox t) t.Text = CurrentFilterValue;
         }
 
         protected internal virtual string GetCurrentFilterValueFromControl(TableCell cell)
-            => (cell.Controls.Count > 0 ? (cell.Controls[0] as TextBox)?.Text : null) ?? "";
+            => (First(cell) as TextBox)?.Text ?? "";
+
+        /// <summary>The cell's first control (where the filter control sits), or null.</summary>
+        internal static Control First(TableCell cell) => cell.HasControls() ? cell.Controls[0] : null;
 
         /// <summary>This column's filter in DataView RowFilter syntax, e.g. "([prijmeni] LIKE '%No%')".</summary>
         internal string FilterPart()
@@ -156,7 +159,7 @@ namespace Telerik.Web.UI
         public bool AllowFiltering { get => Get("AllowFiltering", true); set => Set("AllowFiltering", value); }
         public bool AllowSorting { get => Get("AllowSorting", true); set => Set("AllowSorting", value); }
         public override bool SupportsFiltering() => AllowFiltering;
-        protected internal override bool Sortable => AllowSorting && base.Sortable;
+        protected override bool Sortable => AllowSorting && base.Sortable;
     }
 
     public class GridBoundColumn : GridFilterableColumn
@@ -186,25 +189,25 @@ namespace Telerik.Web.UI
     {
         public GridDateTimeColumn() { DataType = typeof(DateTime); }
 
-        protected internal override void SetupFilterControls(TableCell cell)
+        protected override void SetupFilterControls(TableCell cell)
         {
             if (FilterTemplate != null) base.SetupFilterControls(cell);
             else cell.Controls.Add(new RadDatePicker { Width = FilterControlWidth });
         }
 
-        protected internal override void SetCurrentFilterValueToControl(TableCell cell)
+        protected override void SetCurrentFilterValueToControl(TableCell cell)
         {
-            if (cell.Controls.Count > 0 && cell.Controls[0] is RadDatePicker p) p.SelectedDate = DateTime.TryParse(CurrentFilterValue, out var d) ? d : (DateTime?)null;
+            if (First(cell) is RadDatePicker p) p.SelectedDate = DateTime.TryParse(CurrentFilterValue, out var d) ? d : (DateTime?)null;
             else base.SetCurrentFilterValueToControl(cell);
         }
 
         protected internal override string GetCurrentFilterValueFromControl(TableCell cell)
-            => cell.Controls.Count > 0 && cell.Controls[0] is RadDatePicker p ? p.SelectedDate?.ToString() ?? "" : base.GetCurrentFilterValueFromControl(cell);
+            => First(cell) is RadDatePicker p ? p.SelectedDate?.ToString() ?? "" : base.GetCurrentFilterValueFromControl(cell);
     }
 
     public class GridTemplateColumn : GridFilterableColumn
     {
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridItem))]
+        [TemplateContainer(typeof(GridItem))]
         public ITemplate ItemTemplate { get; set; }
         public string DataField { get => Get("DataField", ""); set => Set("DataField", value); }
         public bool ReadOnly { get => Get("ReadOnly", false); set => Set("ReadOnly", value); }
@@ -217,14 +220,14 @@ namespace Telerik.Web.UI
         }
     }
 
-    /// <summary>A LinkButton per row raising CommandName (bubbled to the grid with the row as Item).</summary>
+    /// <summary>A LinkButton per row raising CommandName (bubbled to the grid).</summary>
     public class GridButtonColumn : GridColumn
     {
         public string Text { get => Get("Text", ""); set => Set("Text", value); }
         public string CommandName { get => Get("CommandName", ""); set => Set("CommandName", value); }
         public string ConfirmText { get => Get("ConfirmText", ""); set => Set("ConfirmText", value); }
         public string ConfirmTitle { get => Get("ConfirmTitle", ""); set => Set("ConfirmTitle", value); }
-        public GridConfirmDialogType ConfirmDialogType { get => (GridConfirmDialogType)Get("cdt", 0); set => Set("cdt", (int)value); }
+        public GridConfirmDialogType ConfirmDialogType { get; set; }
 
         public override void InitializeCell(TableCell cell, int columnIndex, GridItem inItem)
         {
@@ -243,7 +246,7 @@ namespace Telerik.Web.UI
     /// <summary>An Image per row whose URL is FormatDataImageUrlValue(values of DataImageUrlFields).</summary>
     public class GridImageColumn : GridFilterableColumn
     {
-        [TypeConverter(typeof(StringArrayConverter))] public string[] DataImageUrlFields { get; set; } = new string[0];
+        public string[] DataImageUrlFields { get; set; } = new string[0];
         public string DataImageUrlFormatString { get => Get("DataImageUrlFormatString", ""); set => Set("DataImageUrlFormatString", value); }
 
         protected virtual string FormatDataImageUrlValue(object[] dataUrlValues) => string.Format(DataImageUrlFormatString, dataUrlValues);

@@ -10,9 +10,9 @@ namespace Telerik.Web.UI
 {
     public enum GridKnownFunction { NoFilter, Contains, DoesNotContain, StartsWith, EndsWith, IsNull, NotIsNull, EqualTo, NotEqualTo, GreaterThan, LessThan, GreaterThanOrEqualTo, LessThanOrEqualTo }
     public enum GridSortOrder { None, Ascending, Descending }
-    public enum GridItemType { CommandItem, Header, FilteringItem, GroupHeader, Item, AlternatingItem, Footer }
-    public enum GridCommandItemDisplay { None, Top, Bottom }
-    public enum GridConfirmDialogType { Classic, RadWindow }
+    public enum GridItemType { CommandItem, Header, FilteringItem }
+    public enum GridCommandItemDisplay { None, Top }
+    public enum GridConfirmDialogType { RadWindow }
 
     public class GridScrollingSettings
     {
@@ -32,8 +32,8 @@ namespace Telerik.Web.UI
 
     public class GridClientSettings
     {
-        [PersistenceMode(PersistenceMode.InnerProperty)] public GridScrollingSettings Scrolling { get; } = new GridScrollingSettings();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public GridClientEvents ClientEvents { get; } = new GridClientEvents();
+        public GridScrollingSettings Scrolling { get; } = new GridScrollingSettings();
+        public GridClientEvents ClientEvents { get; } = new GridClientEvents();
         public bool AllowDragToGroup { get; set; }
     }
 
@@ -72,8 +72,8 @@ namespace Telerik.Web.UI
             GroupByFields.Add(new GridGroupByField { FieldName = p[p.Length - 1].Trim() });
         }
 
-        [PersistenceMode(PersistenceMode.InnerProperty)] public List<GridGroupByField> SelectFields { get; } = new List<GridGroupByField>();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public List<GridGroupByField> GroupByFields { get; } = new List<GridGroupByField>();
+        public List<GridGroupByField> SelectFields { get; } = new List<GridGroupByField>();
+        public List<GridGroupByField> GroupByFields { get; } = new List<GridGroupByField>();
         public int Index { get; set; }
         public string Expression => string.Join(", ", SelectFields.Select(f => f.FieldName)) + " Group By " + string.Join(", ", GroupByFields.Select(f => f.FieldName));
     }
@@ -88,48 +88,33 @@ namespace Telerik.Web.UI
 
     public class GridCommandEventArgs : CommandEventArgs
     {
-        public GridCommandEventArgs(GridItem item, object commandSource, CommandEventArgs originalArgs) : base(originalArgs)
-        {
-            Item = item;
-            CommandSource = commandSource;
-        }
-        public GridItem Item { get; }
-        public object CommandSource { get; }
+        public GridCommandEventArgs(CommandEventArgs originalArgs) : base(originalArgs) { }
         public bool Canceled { get; set; }
     }
 
     public class GridFilterCommandEventArgs : GridCommandEventArgs
     {
-        public GridFilterCommandEventArgs(GridItem item, object commandSource, CommandEventArgs originalArgs) : base(item, commandSource, originalArgs) { }
+        public GridFilterCommandEventArgs(CommandEventArgs originalArgs) : base(originalArgs) { }
     }
 
     public class GridSortCommandEventArgs : GridCommandEventArgs
     {
-        public GridSortCommandEventArgs(GridItem item, object commandSource, CommandEventArgs originalArgs) : base(item, commandSource, originalArgs) { }
+        public GridSortCommandEventArgs(CommandEventArgs originalArgs) : base(originalArgs) { }
     }
 
     public class GridPageSizeChangedEventArgs : GridCommandEventArgs
     {
-        public GridPageSizeChangedEventArgs(GridItem item, object commandSource, CommandEventArgs originalArgs) : base(item, commandSource, originalArgs) { }
+        public GridPageSizeChangedEventArgs(CommandEventArgs originalArgs) : base(originalArgs) { }
     }
 
-    public class GridGroupsChangingEventArgs : EventArgs
-    {
-        public GridGroupByExpression Expression { get; set; }
-        public bool Canceled { get; set; }
-    }
+    public class GridGroupsChangingEventArgs : EventArgs { }
 
     public class GridBatchEditingEventArgs : EventArgs
     {
         public bool Canceled { get; set; }
     }
 
-    public class GridColumnCreatedEventArgs : EventArgs
-    {
-        public GridColumnCreatedEventArgs(GridColumn column, GridTableView ownerTableView) { Column = column; OwnerTableView = ownerTableView; }
-        public GridColumn Column { get; }
-        public GridTableView OwnerTableView { get; }
-    }
+    public class GridColumnCreatedEventArgs : EventArgs { }
 
     public class ExcelExportCellFormattingEventArgs : EventArgs
     {

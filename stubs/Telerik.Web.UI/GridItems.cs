@@ -1,5 +1,4 @@
 // Stand-in for Telerik UI for ASP.NET AJAX (grid items and cells), written from this project's calls.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI;
@@ -43,25 +42,16 @@ namespace Telerik.Web.UI
         }
     }
 
-    /// <summary>A grid row and naming container; commands from its controls go to the grid with this item.</summary>
+    /// <summary>A grid row and naming container.</summary>
     public class GridItem : TableRow, INamingContainer
     {
         internal readonly Dictionary<string, TableCell> Named = new Dictionary<string, TableCell>();
 
         public GridTableView OwnerTableView { get; internal set; }
-        public GridItemType ItemType { get; internal set; }
-        public int ItemIndex { get; internal set; } = -1;
-        public virtual object DataItem { get; set; }
-        public virtual bool IsDataBound => false;
+        public object DataItem { get; set; }
+        public bool IsDataBound => this is GridDataItem;
         public bool Selected { get; set; }
         public TableCell this[string columnUniqueName] => Named[columnUniqueName];
-
-        protected override bool OnBubbleEvent(object source, EventArgs args)
-        {
-            if (!(args is CommandEventArgs c) || args is GridCommandEventArgs) return false;
-            RaiseBubbleEvent(this, RadGrid.MakeArgs(c.CommandName, c.CommandArgument as string ?? "", this, source));
-            return true;
-        }
 
         protected override void Render(HtmlTextWriter w)
         {
@@ -72,9 +62,9 @@ namespace Telerik.Web.UI
 
     public class GridDataItem : GridItem, IDataItemContainer
     {
-        public override bool IsDataBound => true;
-        public int DataItemIndex => ItemIndex;
-        public int DisplayIndex => ItemIndex;
+        public int ItemIndex { get; internal set; }
+        int IDataItemContainer.DataItemIndex => ItemIndex;
+        int IDataItemContainer.DisplayIndex => ItemIndex;
         public object GetDataKeyValue(string keyName) => DataBinder.Eval(DataItem, keyName);
     }
 

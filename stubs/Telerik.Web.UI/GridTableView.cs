@@ -20,15 +20,14 @@ namespace Telerik.Web.UI
         bool _initialized;
         int _pageCount;
 
-        public GridTableView() { }
         internal GridTableView(RadGrid owner) { OwnerGrid = owner; }
 
-        public RadGrid OwnerGrid { get; internal set; }
-        [PersistenceMode(PersistenceMode.InnerProperty)] public List<GridColumn> Columns { get; } = new List<GridColumn>();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public List<GridTableView> DetailTables { get; } = new List<GridTableView>();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public List<GridSortExpression> SortExpressions { get; private set; } = new List<GridSortExpression>();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public List<GridGroupByExpression> GroupByExpressions { get; private set; } = new List<GridGroupByExpression>();
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridCommandItem))]
+        public RadGrid OwnerGrid { get; }
+        public List<GridColumn> Columns { get; } = new List<GridColumn>();
+        public List<GridTableView> DetailTables { get; } = new List<GridTableView>();
+        public List<GridSortExpression> SortExpressions { get; private set; } = new List<GridSortExpression>();
+        public List<GridGroupByExpression> GroupByExpressions { get; private set; } = new List<GridGroupByExpression>();
+        [TemplateContainer(typeof(GridCommandItem))]
         public ITemplate CommandItemTemplate { get; set; }
         public GridCommandItemDisplay CommandItemDisplay { get; set; }
         [TypeConverter(typeof(StringArrayConverter))] public string[] DataKeyNames { get; set; } = new string[0];
@@ -47,7 +46,9 @@ namespace Telerik.Web.UI
 
         public List<GridDataItem> Items { get; } = new List<GridDataItem>();
         public GridColumn[] RenderColumns => Columns.ToArray();
-        public GridItem[] GetItems(GridItemType itemType) => Controls.OfType<GridItem>().Where(i => i.ItemType == itemType).ToArray();
+        int VisibleColumns => Columns.Count(c => c.Visible);
+        static readonly Type[] ItemClasses = { typeof(GridCommandItem), typeof(GridHeaderItem), typeof(GridFilteringItem) };
+        public GridItem[] GetItems(GridItemType itemType) => Controls.OfType<GridItem>().Where(i => i.GetType() == ItemClasses[(int)itemType]).ToArray();
         public GridColumn GetColumn(string columnName) => Columns.Find(c => c.UniqueName == columnName);
 
         public GridTableHeaderCell GetHeaderCellByColumnUniqueName(string uniqueName)
@@ -116,7 +117,7 @@ namespace Telerik.Web.UI
                 if (!_initialized)
                 {
                     c.Initialize();
-                    g.OnColumnCreated(new GridColumnCreatedEventArgs(c, this));
+                    g.OnColumnCreated(new GridColumnCreatedEventArgs());
                 }
             }
             _initialized = true;
@@ -147,14 +148,14 @@ namespace Telerik.Web.UI
 
             if (CommandItemDisplay != GridCommandItemDisplay.None)
             {
-                var ci = new GridCommandItem { ItemType = GridItemType.CommandItem, CssClass = "rgCommandRow" };
-                var cell = new GridTableCell { Item = ci, ColumnSpan = Columns.Count(c => c.Visible) };
+                var ci = new GridCommandItem { CssClass = "rgCommandRow" };
+                var cell = new GridTableCell { Item = ci, ColumnSpan = VisibleColumns };
                 ci.Cells.Add(cell);
                 CommandItemTemplate?.InstantiateIn(cell);
                 Add(ci, true);
             }
-            Add(new GridHeaderItem { ItemType = GridItemType.Header }, false, true);
-            if (AllowFilteringByColumn) Add(new GridFilteringItem { ItemType = GridItemType.FilteringItem, CssClass = "rgFilterRow" }, false, true);
+            Add(new GridHeaderItem(), false, true);
+            if (AllowFilteringByColumn) Add(new GridFilteringItem { CssClass = "rgFilterRow" }, false, true);
 
             string lastKey = null;
             for (int i = 0; i < rows.Count; i++)
@@ -165,20 +166,19 @@ namespace Telerik.Web.UI
                     string key = string.Join("\u0001", keyFields.Select(k => DataBinder.Eval(row, k)));
                     if (key != lastKey)
                     {
-                        var gh = new GridGroupHeaderItem { ItemType = GridItemType.GroupHeader, CssClass = "rgGroupHeader", Fields = selFields, Values = selFields.Select(x => DataBinder.Eval(row, x.FieldName)).ToArray() };
-                        gh.Cells.Add(new TableCell { ColumnSpan = Columns.Count(c => c.Visible) });
+                        var gh = new GridGroupHeaderItem { CssClass = "rgGroupHeader", Fields = selFields, Values = selFields.Select(x => DataBinder.Eval(row, x.FieldName)).ToArray() };
+                        gh.Cells.Add(new TableCell { ColumnSpan = VisibleColumns });
                         Add(gh, false);
                         lastKey = key;
                     }
                 }
-                bool alt = i % 2 == 1;
-                var d = new GridDataItem { DataItem = row, ItemIndex = i, ItemType = alt ? GridItemType.AlternatingItem : GridItemType.Item, CssClass = alt ? "rgAltRow" : "rgRow" };
+                var d = new GridDataItem { DataItem = row, ItemIndex = i, CssClass = i % 2 == 1 ? "rgAltRow" : "rgRow" };
                 Add(d, false, true);
                 Items.Add(d);
                 d.DataBind();
                 foreach (GridTableCell c in d.Cells) c.Column.PrepareCell(c, d);
             }
-            if (ShowFooter) Add(new GridFooterItem { ItemType = GridItemType.Footer, CssClass = "rgFooter" }, false, true);
+            if (ShowFooter) Add(new GridFooterItem { CssClass = "rgFooter" }, false, true);
             g.OnDataBound(EventArgs.Empty);
         }
 
@@ -216,7 +216,7 @@ namespace Telerik.Web.UI
             RenderChildren(w);
             if (AllowPaging)
             {
-                w.Write("<tr class=\"rgPager\"><td colspan=\"" + Math.Max(1, Columns.Count(c => c.Visible)) + "\">");
+                w.Write("<tr class=\"rgPager\"><td colspan=\"" + Math.Max(1, VisibleColumns) + "\">");
                 for (int p = 1; p <= _pageCount; p++)
                     w.Write(p == CurrentPageIndex + 1 ? "<span>" + p + "</span> "
                         : "<a href=\"" + Page.ClientScript.GetPostBackClientHyperlink(OwnerGrid, "Page;" + p) + "\">" + p + "</a> ");

@@ -22,7 +22,7 @@ namespace Telerik.Web.UI
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            using (var image = System.Drawing.Image.FromStream(new MemoryStream(DataValue ?? new byte[0])))
+            using (var image = System.Drawing.Image.FromStream(new MemoryStream(DataValue)))
                 _src = "data:" + ImageCodecInfo.GetImageDecoders().First(c => c.FormatID == image.RawFormat.Guid).MimeType
                     + ";base64," + Convert.ToBase64String(DataValue);
         }

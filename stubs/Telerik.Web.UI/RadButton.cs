@@ -23,7 +23,6 @@ namespace Telerik.Web.UI
         public bool Checked { get => (bool?)ViewState["Checked"] ?? false; set => ViewState["Checked"] = value; }
         public ButtonToggleType ToggleType { get; set; }
         public bool AutoPostBack { get; set; } = true;
-        public bool CausesValidation { get; set; } = true;
         public string CommandName { get; set; } = "";
         public string OnClientLoad { get; set; }
         public string OnClientClicking { get; set; } = "";
@@ -31,15 +30,13 @@ namespace Telerik.Web.UI
         public ButtonImage Image { get; } = new ButtonImage();
         public ButtonConfirmSettings ConfirmSettings { get; } = new ButtonConfirmSettings();
 
-        public event EventHandler Click, CheckedChanged;
-
         bool IsToggle => ToggleType != ButtonToggleType.None;
 
         protected override HtmlTextWriterTag TagKey => IsToggle ? HtmlTextWriterTag.Label : HtmlTextWriterTag.Span;
 
-        protected virtual void OnClick(ButtonClickEventArgs e) => Click?.Invoke(this, e);
+        protected virtual void OnClick(ButtonClickEventArgs e) { }
 
-        protected virtual void OnCheckedChanged(EventArgs e) => CheckedChanged?.Invoke(this, e);
+        protected virtual void OnCheckedChanged(EventArgs e) { }
 
         protected override void OnPreRender(EventArgs e)
         {
@@ -58,7 +55,7 @@ namespace Telerik.Web.UI
             Attr(w, "data-onclientclicking", OnClientClicking);
         }
 
-        static void Attr(HtmlTextWriter w, string name, string value)
+        internal static void Attr(HtmlTextWriter w, string name, string value)
         {
             if (!string.IsNullOrEmpty(value)) w.AddAttribute(name, value);
         }
@@ -91,7 +88,7 @@ namespace Telerik.Web.UI
 
         void IPostBackEventHandler.RaisePostBackEvent(string eventArgument)
         {
-            if (CausesValidation) Page.Validate();
+            Page.Validate();
             OnClick(new ButtonClickEventArgs());
             RaiseBubbleEvent(this, new CommandEventArgs(CommandName, ""));
         }

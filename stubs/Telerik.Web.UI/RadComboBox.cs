@@ -24,8 +24,6 @@ namespace Telerik.Web.UI
 
         public List<RadComboBoxItem> Items { get; } = new List<RadComboBoxItem>();
         public bool AllowCustomText { get; set; }
-        public string DataTextField { get; set; }
-        public string DataValueField { get; set; }
 
         public int SelectedIndex
         {
@@ -44,8 +42,6 @@ namespace Telerik.Web.UI
             }
         }
 
-        public string Text => SelectedIndex >= 0 && SelectedIndex < Items.Count ? Items[SelectedIndex].Text : "";
-
         protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Select;
 
         protected virtual void OnSelectedIndexChanged() { }
@@ -56,7 +52,7 @@ namespace Telerik.Web.UI
             ViewState["i"] = -1;
             if (data != null)
                 foreach (object o in data)
-                    Items.Add(new RadComboBoxItem(Field(o, DataTextField ?? DataValueField), Field(o, DataValueField ?? DataTextField)));
+                    Items.Add(new RadComboBoxItem(Convert.ToString(o)));
             if (_pending != null)
             {
                 int i = Items.FindIndex(x => x.Value == _pending);
@@ -64,9 +60,6 @@ namespace Telerik.Web.UI
                 SelectedIndex = i;
             }
         }
-
-        static string Field(object o, string field) =>
-            string.IsNullOrEmpty(field) ? Convert.ToString(o) : DataBinder.GetPropertyValue(o, field, null);
 
         protected override void LoadViewState(object state)
         {

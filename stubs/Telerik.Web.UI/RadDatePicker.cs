@@ -9,8 +9,7 @@ namespace Telerik.Web.UI.Calendar
 {
     public class SelectedDateChangedEventArgs : EventArgs
     {
-        public SelectedDateChangedEventArgs(DateTime? oldDate, DateTime? newDate) { OldDate = oldDate; NewDate = newDate; }
-        public DateTime? OldDate { get; }
+        public SelectedDateChangedEventArgs(DateTime? newDate) { NewDate = newDate; }
         public DateTime? NewDate { get; }
     }
 
@@ -47,7 +46,7 @@ namespace Telerik.Web.UI
             w.AddAttribute("value", Text);
             if (ReadOnly) w.AddAttribute("readonly", "readonly");
             if (_picker.AutoPostBack) w.AddAttribute("onchange", Page.ClientScript.GetPostBackEventReference(_picker, ""));
-            if (!string.IsNullOrEmpty(ClientEvents.OnValueChanged)) w.AddAttribute("data-onvaluechanged", ClientEvents.OnValueChanged);
+            RadButton.Attr(w, "data-onvaluechanged", ClientEvents.OnValueChanged);
             base.AddAttributesToRender(w);
         }
     }
@@ -55,8 +54,6 @@ namespace Telerik.Web.UI
     /// <summary>A date text input (first child) plus its calendar; the posted text, parsed with DateInput.DateFormat, sets SelectedDate.</summary>
     public class RadDatePicker : WebControl, INamingContainer, IPostBackDataHandler
     {
-        DateTime? _oldDate;
-
         public RadDatePicker()
         {
             DateInput = new DateInput(this);
@@ -91,7 +88,7 @@ namespace Telerik.Web.UI
 
         protected override void AddAttributesToRender(HtmlTextWriter w)
         {
-            if (!string.IsNullOrEmpty(ClientEvents.OnDateSelected)) w.AddAttribute("data-ondateselected", ClientEvents.OnDateSelected);
+            RadButton.Attr(w, "data-ondateselected", ClientEvents.OnDateSelected);
             base.AddAttributesToRender(w);
         }
 
@@ -101,12 +98,12 @@ namespace Telerik.Web.UI
             if (text == null || text == DateInput.Text) return false;
             bool ok = DateTime.TryParseExact(text.Trim(), DateInput.DateFormat, Culture, DateTimeStyles.None, out DateTime d)
                 || DateTime.TryParse(text, Culture, DateTimeStyles.None, out d);
-            _oldDate = SelectedDate;
+            DateTime? old = SelectedDate;
             SelectedDate = ok ? d : (DateTime?)null;
-            return SelectedDate != _oldDate;
+            return SelectedDate != old;
         }
 
         void IPostBackDataHandler.RaisePostDataChangedEvent() =>
-            OnSelectedDateChanged(new SelectedDateChangedEventArgs(_oldDate, SelectedDate));
+            OnSelectedDateChanged(new SelectedDateChangedEventArgs(SelectedDate));
     }
 }

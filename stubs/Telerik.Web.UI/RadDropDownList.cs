@@ -6,23 +6,19 @@ namespace Telerik.Web.UI
 {
     public class DropDownListEventArgs : EventArgs
     {
-        public DropDownListEventArgs(int index, string text, string value) { Index = index; Text = text; Value = value; }
-        public int Index { get; }
-        public string Text { get; }
+        public DropDownListEventArgs(string value) { Value = value; }
         public string Value { get; }
     }
 
-    public delegate void DropDownListEventHandler(object sender, DropDownListEventArgs e);
-
-    /// <summary>A drop-down list; a posted change raises SelectedIndexChanged with the new item.</summary>
+    /// <summary>A drop-down list; a posted change raises SelectedIndexChanged with the new value.</summary>
     public class RadDropDownList : DropDownList
     {
-        public new event DropDownListEventHandler SelectedIndexChanged;
+        public new event EventHandler<DropDownListEventArgs> SelectedIndexChanged;
 
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
-            SelectedIndexChanged?.Invoke(this, new DropDownListEventArgs(SelectedIndex, SelectedItem?.Text, SelectedValue));
+            SelectedIndexChanged?.Invoke(this, new DropDownListEventArgs(SelectedValue));
         }
     }
 }

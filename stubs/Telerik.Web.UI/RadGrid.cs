@@ -33,9 +33,9 @@ namespace Telerik.Web.UI
 
         protected override HtmlTextWriterTag TagKey => HtmlTextWriterTag.Div;
 
-        [PersistenceMode(PersistenceMode.InnerProperty)] public GridTableView MasterTableView { get; }
-        [PersistenceMode(PersistenceMode.InnerProperty)] public GridClientSettings ClientSettings { get; } = new GridClientSettings();
-        [PersistenceMode(PersistenceMode.InnerProperty)] public GridGroupingSettings GroupingSettings { get; } = new GridGroupingSettings();
+        public GridTableView MasterTableView { get; }
+        public GridClientSettings ClientSettings { get; } = new GridClientSettings();
+        public GridGroupingSettings GroupingSettings { get; } = new GridGroupingSettings();
         public List<GridColumn> Columns => MasterTableView.Columns;
         public List<GridDataItem> Items => MasterTableView.Items;
         public object DataSource { get; set; }
@@ -52,10 +52,6 @@ namespace Telerik.Web.UI
         public bool ShowFooter { get => MasterTableView.ShowFooter; set => MasterTableView.ShowFooter = value; }
 
         public event EventHandler<GridNeedDataSourceEventArgs> NeedDataSource;
-        public event EventHandler<GridCommandEventArgs> ItemCommand;
-        public event EventHandler<GridItemEventArgs> ItemCreated;
-        public event EventHandler<GridBatchEditingEventArgs> BatchEditCommand;
-        public event EventHandler DataBound;
 
         /// <summary>Raises NeedDataSource; true when a handler is attached.</summary>
         protected virtual bool OnNeedDataSource(GridNeedDataSourceEventArgs e)
@@ -64,12 +60,12 @@ namespace Telerik.Web.UI
             return NeedDataSource != null;
         }
 
-        protected virtual void OnItemCommand(GridCommandEventArgs e) => ItemCommand?.Invoke(this, e);
-        protected internal virtual void OnItemCreated(GridItemEventArgs e) => ItemCreated?.Invoke(this, e);
-        protected internal virtual void OnDataBound(EventArgs e) => DataBound?.Invoke(this, e);
+        protected virtual void OnItemCommand(GridCommandEventArgs e) { }
+        protected internal virtual void OnItemCreated(GridItemEventArgs e) { }
+        protected internal virtual void OnDataBound(EventArgs e) { }
         protected internal virtual void OnColumnCreated(GridColumnCreatedEventArgs e) { }
         protected virtual void OnGroupsChanging(GridGroupsChangingEventArgs e) { }
-        protected virtual void OnBatchEditCommand(GridBatchEditingEventArgs e) => BatchEditCommand?.Invoke(this, e);
+        protected virtual void OnBatchEditCommand(GridBatchEditingEventArgs e) { }
         protected virtual void OnInfrastructureExporting(GridInfrastructureExportingEventArgs e) { }
         protected virtual void OnExcelExportCellFormatting(ExcelExportCellFormattingEventArgs e) { }
 
@@ -81,8 +77,6 @@ namespace Telerik.Web.UI
             MasterTableView.Build();
         }
 
-        public override void DataBind() => Rebind();
-
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
@@ -92,41 +86,34 @@ namespace Telerik.Web.UI
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            if (!_bound) Rebind();
             Page.ClientScript.GetPostBackEventReference(this, "");
-        }
-
-        internal static GridCommandEventArgs MakeArgs(string name, string argument, GridItem item, object source)
-        {
-            var ce = new CommandEventArgs(name, argument);
-            return name == FilterCommandName ? new GridFilterCommandEventArgs(item, source, ce)
-                : name == SortCommandName ? new GridSortCommandEventArgs(item, source, ce)
-                : name == "ChangePageSize" ? new GridPageSizeChangedEventArgs(item, source, ce)
-                : new GridCommandEventArgs(item, source, ce);
         }
 
         void IPostBackEventHandler.RaisePostBackEvent(string eventArgument)
         {
             int i = eventArgument.IndexOf(';');
-            string name = i < 0 ? eventArgument : eventArgument.Substring(0, i), arg = i < 0 ? "" : eventArgument.Substring(i + 1);
-            GridItem item = int.TryParse(arg, out int n) && n >= 0 && n < Items.Count ? Items[n] : null;
-            Command(MakeArgs(name, arg, item, this));
+            Command(i < 0 ? eventArgument : eventArgument.Substring(0, i), i < 0 ? "" : eventArgument.Substring(i + 1));
         }
 
+        /// <summary>Commands bubbling up from controls in the items (buttons and links).</summary>
         protected override bool OnBubbleEvent(object source, EventArgs args)
         {
-            if (!(args is GridCommandEventArgs e)) return false;
-            Command(e);
+            if (!(args is CommandEventArgs c)) return false;
+            Command(c.CommandName, c.CommandArgument as string ?? "");
             return true;
         }
 
-        void Command(GridCommandEventArgs e)
+        void Command(string name, string a)
         {
+            var ce = new CommandEventArgs(name, a);
+            var e = name == FilterCommandName ? new GridFilterCommandEventArgs(ce)
+                : name == SortCommandName ? new GridSortCommandEventArgs(ce)
+                : name == "ChangePageSize" ? new GridPageSizeChangedEventArgs(ce)
+                : new GridCommandEventArgs(ce);
             OnItemCommand(e);
             if (e.Canceled) return;
             var v = MasterTableView;
-            string a = e.CommandArgument as string ?? "";
-            switch (e.CommandName)
+            switch (name)
             {
                 case FilterCommandName: v.ApplyFilter(a); break;
                 case SortCommandName: v.ApplySort(a); break;
@@ -135,9 +122,8 @@ namespace Telerik.Web.UI
                 case "GroupByColumn":
                     var col = v.GetColumn(a);
                     if (col == null) break;
-                    var g = new GridGroupsChangingEventArgs { Expression = new GridGroupByExpression(col) { Index = v.GroupByExpressions.Count } };
-                    OnGroupsChanging(g);
-                    if (!g.Canceled) v.GroupByExpressions.Add(g.Expression);
+                    OnGroupsChanging(new GridGroupsChangingEventArgs());
+                    v.GroupByExpressions.Add(new GridGroupByExpression(col) { Index = v.GroupByExpressions.Count });
                     break;
                 case "BatchEdit": OnBatchEditCommand(new GridBatchEditingEventArgs()); break;
                 case ExportToExcelCommandName: IsExporting = true; break;

@@ -37,8 +37,7 @@ namespace Telerik.Web.UI
         protected override void AddAttributesToRender(HtmlTextWriter w)
         {
             w.AddAttribute("name", UniqueID);
-            if (!string.IsNullOrEmpty(OnClientToggleStateChanged)) w.AddAttribute("data-onclienttogglestatechanged", OnClientToggleStateChanged);
-            if (AutoPostBack) w.AddAttribute("onchange", Page.ClientScript.GetPostBackEventReference(this, ""));
+            RadButton.Attr(w, "data-onclienttogglestatechanged", OnClientToggleStateChanged);
             base.AddAttributesToRender(w);
         }
 
@@ -47,7 +46,7 @@ namespace Telerik.Web.UI
             for (int i = 0; i < ToggleStates.Count; i++)
             {
                 w.AddAttribute("value", ToggleStates[i].Value);
-                if (!string.IsNullOrEmpty(ToggleStates[i].Icon.CssClass)) w.AddAttribute("class", ToggleStates[i].Icon.CssClass);
+                RadButton.Attr(w, "class", ToggleStates[i].Icon.CssClass);
                 if (i == Index) w.AddAttribute("selected", "selected");
                 w.RenderBeginTag(HtmlTextWriterTag.Option);
                 w.WriteEncodedText(ToggleStates[i].Value);
