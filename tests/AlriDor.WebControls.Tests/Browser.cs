@@ -170,7 +170,7 @@ namespace AlriDor.WebControls.Tests
 
         /// <summary>The name of the form field whose name ends with the given control ID.</summary>
         public string Field(string id) =>
-            FormFields(Html).Keys.Concat(Regex.Matches(Html, "name=\"([^\"]+)\"").Cast<Match>().Select(m => HttpUtility.HtmlDecode(m.Groups[1].Value)))
+            Regex.Matches(Html, "name=\"([^\"]+)\"").Cast<Match>().Select(m => HttpUtility.HtmlDecode(m.Groups[1].Value))
                 .First(n => n == id || n.EndsWith("$" + id));
 
         private string Send(string page, string body)
