@@ -130,8 +130,9 @@ namespace AlriDor.WebControls
                     grid.Deleni.SetValue = _deleni;
                     grid.Datum = _datum;
 
-                    // Groups and sorts are appended to the grid's existing expressions, so loading
-                    // twice duplicates them.
+                    // The saved groups and sorts replace the grid's own, so the grid comes back as saved.
+                    grid.MasterTableView.GroupByExpressions.Clear();
+                    grid.MasterTableView.SortExpressions.Clear();
                     foreach (Tuple<GridGroupByField, GridGroupByField, String, int> x in _arrayOfGridGroupByExpression)
                     {
                         Telerik.Web.UI.GridGroupByExpression gge = new Telerik.Web.UI.GridGroupByExpression();

@@ -326,9 +326,10 @@ namespace AlriDor.WebControls
 
             if (!string.IsNullOrEmpty(funkceKRozsireni))
             {
-                // A handler given as a bare body or a function name is wrapped into a function, so
-                // it can be called as oldFunction(sender, args) between the pre- and post-scripts.
-                funkceKRozsireni = funkceKRozsireni.StartsWith("function(") ? funkceKRozsireni : "function(sender, args) { " + funkceKRozsireni + " }";
+                // A handler given as a bare body, or as a function name called with (sender, args), is
+                // wrapped into a function, so it can be called as oldFunction(sender, args) between the
+                // pre- and post-scripts.
+                funkceKRozsireni = funkceKRozsireni.StartsWith("function(") ? funkceKRozsireni : "function(sender, args) { " + funkceKRozsireni + (Regex.IsMatch(funkceKRozsireni, @"^[\w$.]+$") ? "(sender, args);" : "") + " }";
                 funkceKRozsireni = "function(sender, args) {var oldFunction = " + funkceKRozsireni + ";" +
                                        preScript + "oldFunction(sender, args);" + postScript + "}";
             }
@@ -696,10 +697,9 @@ namespace AlriDor.WebControls
                 this.MasterTableView.Caption = "<span style='color: var(--kscolor1);' class='tiskHide'>.</span>";
             }
 
-            // Datum and both selected dates must be set by now; .Value on an empty date throws
-            // here.
-            this.Attributes.Add("datumOd", this.Datum.SelectedDatumOd.Value.ToString("yyyy-MM-dd"));
-            this.Attributes.Add("datumDo", this.Datum.SelectedDatumDo.Value.ToString("yyyy-MM-dd"));
+            // Datum must be set by now; an empty date gives an empty attribute.
+            this.Attributes.Add("datumOd", $"{this.Datum.SelectedDatumOd:yyyy-MM-dd}");
+            this.Attributes.Add("datumDo", $"{this.Datum.SelectedDatumDo:yyyy-MM-dd}");
             if (this._autoFilterWidth)
             {
                 LiteralControl filterCSS = new LiteralControl();
@@ -1137,8 +1137,8 @@ namespace AlriDor.WebControls
             if (allowPaging)
             {
                 // With paging on, the match from the unpaged pass is discarded; found becomes true
-                // again only if the row is selected on the page it was scrolled to. It stays false
-                // when scrollPage is false.
+                // again only if the row is selected on the shown page: the page it was scrolled to,
+                // or the current page when scrollPage is false.
                 found = false;
                 gr.AllowPaging = allowPaging;
 
@@ -1149,18 +1149,18 @@ namespace AlriDor.WebControls
                     // grid jumps to page 2. When no row matched, rowIndex is -1 and -1 / 50 gives
                     // 0, so the first page is shown.
                     gr.CurrentPageIndex = (int)Math.Truncate(Convert.ToDecimal(rowIndex / gr.MasterTableView.PageSize));
-                    gr.Rebind();
+                }
+                gr.Rebind();
 
-                    if (rowIndex >= 0)
+                if (rowIndex >= 0)
+                {
+                    foreach (GridDataItem item in gr.MasterTableView.Items)
                     {
-                        foreach (GridDataItem item in gr.MasterTableView.Items)
+                        if (item.GetDataKeyValue(dataKeyName).ToString() == dataKeyValue)
                         {
-                            if (item.GetDataKeyValue(dataKeyName).ToString() == dataKeyValue)
-                            {
-                                item.Selected = true;
-                                found = true;
-                                break;
-                            }
+                            item.Selected = true;
+                            found = true;
+                            break;
                         }
                     }
                 }
@@ -1241,7 +1241,7 @@ namespace AlriDor.WebControls
 						{
 							if ((filterItem[casCol.UniqueName].Controls[0] as TextBox) is TextBox filterBox)
 							{
-                                if (!string.IsNullOrEmpty(filterBox.Text?.Trim()))
+                                if (!string.IsNullOrEmpty(casCol.CurrentFilterValue?.Trim()))
                                 {
                                     if (casCol.ItemTemplate is GridCasTemplateColumn casTemplateColl)
                                     {
@@ -1249,9 +1249,9 @@ namespace AlriDor.WebControls
                                         // comma; a colon splits "1:30" into two separate numbers,
                                         // and each is converted on its own.
                                         string pattern = @"\d+(,\d+)?";
-                                        string result = Regex.Replace(filterBox.Text, pattern, match =>
+                                        string result = Regex.Replace(casCol.CurrentFilterValue, pattern, match =>
                                         {
-                                            // Each number in the filter text is read as minutes in
+                                            // Each number in the filter value is read as minutes in
                                             // Czech format, with a decimal comma, and divided by
                                             // 60. For example "90" becomes 1.5 hours, shown as
                                             // "1:30" in hours-and-minutes mode or as "1,5"

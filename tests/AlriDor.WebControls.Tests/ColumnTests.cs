@@ -74,6 +74,7 @@ namespace AlriDor.WebControls.Tests
                 b.Post("grid", "Filter;minuty|?95|?EqualTo");
                 Assert.Contains("value=\"" + filter + "\"", b.Html);
                 Assert.DoesNotContain(cell, b.Html);
+                Assert.Contains("value=\"" + filter + "\"", b.Post());
             }
             finally
             {

@@ -42,6 +42,8 @@ namespace AlriDor.WebControls.Tests
             Assert.Contains("datumOd=\"2024-03-05\" datumDo=\"2024-03-05\"", b.Html);
             Assert.Contains("\"SelectedDatumOd\":\"2024-03-05", Setting(31));
             Assert.Equal("5.3.2024", Value(new Browser().Get("Dates.aspx?user=31"), "linked"));
+            b.Post("", "", ("linked", ""));
+            Assert.Contains("datumOd=\"\" datumDo=\"\"", b.Html);
         }
 
         // Issue 6, fault 5: the unlinked picker "plain" renders first and took the script's key.

@@ -39,21 +39,23 @@ namespace AlriDor.WebControls.Tests
         }
 
         [Theory]
-        [InlineData(103, "Filter;prijmeni|?Dvo|?Contains", "value=\"Dvo\"", 1)]
-        [InlineData(104, "ChangePageSize;2", "Page;3", 2)]
-        [InlineData(105, "Sort;castka", "class=\"rgSort rgSortAscending\"", 5)]
-        [InlineData(106, "GroupByColumn;mes", "<td colspan=\"7\">MES: 0,5</td>", 5)]
-        public void ChangeIsSavedAndRestoredOnTheNextFirstVisit(int user, string command, string restored, int rows)
+        [InlineData(103, "grid", "Filter;prijmeni|?Dvo|?Contains", "value=\"Dvo\"", 1)]
+        [InlineData(104, "grid", "ChangePageSize;2", "Page;3", 2)]
+        [InlineData(105, "grid", "Sort;castka", "class=\"rgSort rgSortAscending\"", 5)]
+        [InlineData(106, "grid", "GroupByColumn;mes", "<td colspan=\"7\">MES: 0,5</td>", 5)]
+        [InlineData(112, "grid2", "GroupByColumn;prijmeni", ">Skupina: 0,5; Příjmení zaměstnance: Dvořák</td>", 5)]
+        public void ChangeIsSavedAndRestoredOnTheNextFirstVisit(int user, string grid, string command, string restored, int rows)
         {
+            string Of(string html, bool other = false) => grid == "grid" ^ other ? Grid1(html) : Grid2(html);
             var b = new Browser();
             b.Get("Grid.aspx?user=" + user);
-            b.Post("grid", command);
-            Assert.NotNull(Browser.Db("SELECT hodnota FROM nastaveni_gridu WHERE klic = @p0", user + ";~/Grid.aspx;grid_setting"));
+            b.Post(grid, command);
+            Assert.NotNull(Browser.Db("SELECT hodnota FROM nastaveni_gridu WHERE klic = @p0", user + ";~/Grid.aspx;" + grid + "_setting"));
             string h = new Browser().Get("Grid.aspx?user=" + user);
-            Assert.Contains(restored, Grid1(h));
-            Assert.Equal(rows, Rows(Grid1(h)));
-            Assert.Equal(5, Rows(Grid2(h)));
-            Assert.DoesNotContain(restored, Grid1(new Browser().Get("Grid.aspx?user=100")));
+            Assert.Contains(restored, Of(h));
+            Assert.Equal(rows, Rows(Of(h)));
+            Assert.Equal(5, Rows(Of(h, true)));
+            Assert.DoesNotContain(restored, Of(new Browser().Get("Grid.aspx?user=100")));
         }
 
         [Fact]
@@ -68,7 +70,7 @@ namespace AlriDor.WebControls.Tests
         {
             var b = new Browser();
             b.Get("Grid.aspx?user=108&lock=1");
-            Assert.Contains("\"OnCommand\":\"function(sender, args) {var oldFunction = function(sender, args) { onGridCommand };if(", b.Html);
+            Assert.Contains("\"OnCommand\":\"function(sender, args) {var oldFunction = function(sender, args) { onGridCommand(sender, args); };if(", b.Html);
             Assert.Contains("args.set_cancel(true); }oldFunction(sender, args);}\"", b.Html);
             Assert.Contains("\"OnRowDeleting\":\"function(sender, args) {KSMaster.cancelEvent(sender, args);}\"", b.Html);
             Assert.Contains("<button type=\"button\" disabled=\"disabled\">Přidat</button>", b.Html);
@@ -102,14 +104,17 @@ namespace AlriDor.WebControls.Tests
         }
 
         [Theory]
-        [InlineData("5", "True", "<span>3</span>")]
-        [InlineData("9", "False", "<span>1</span>")]
-        public void FindRowByKeyValueSelectsTheRowOnItsPage(string key, string found, string page)
+        [InlineData("5", "", "True", "<span>3</span>", "Adam")]
+        [InlineData("9", "", "False", "<span>1</span>", "")]
+        [InlineData("2", "&stay=1", "True", "<span>1</span>", "Dvořák")]
+        [InlineData("5", "&stay=1", "False", "<span>1</span>", "")]
+        public void FindRowByKeyValueSelectsTheRowOnItsPage(string key, string stay, string found, string page, string selected)
         {
-            string h = new Browser().Get("Grid.aspx?user=111&find=" + key);
+            string h = new Browser().Get("Grid.aspx?user=111&find=" + key + stay);
             Assert.Contains("<span id=\"found\">" + found + "</span>", h);
             Assert.Contains(page, Grid1(h));
-            Assert.Equal(key == "5", Regex.IsMatch(h, "rgSelectedRow\">\\s*<td>Adam</td>"));
+            Assert.InRange(Rows(Grid1(h)), 1, 2);
+            Assert.Equal(selected, Regex.Match(h, "rgSelectedRow\">\\s*<td>([^<]*)</td>").Groups[1].Value);
         }
     }
 }

@@ -19,7 +19,7 @@
         if (Request.QueryString["clone"] != null) found.Text = ((AlriDor.WebControls.GridMESColumn)grid.MasterTableView.GetColumn("mes").Clone()).DataField;
         if (Request.QueryString["find"] == null) return;
         grid.PageSize = 2;
-        found.Text = AlriDor.WebControls.TRadGrid.FindRowByKeyValue(grid, "os_cislo", Request.QueryString["find"], true).ToString();
+        found.Text = AlriDor.WebControls.TRadGrid.FindRowByKeyValue(grid, "os_cislo", Request.QueryString["find"], Request.QueryString["stay"] == null).ToString();
     }
 
     protected void Data(object sender, Telerik.Web.UI.GridNeedDataSourceEventArgs e)
