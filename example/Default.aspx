@@ -61,7 +61,8 @@
 <ks:TRadGrid ID="grid" runat="server" UseSaveSetting="true"
     AllowFilteringByColumn="true" OnNeedDataSource="grid_NeedDataSource">
   <MasterTableView DataKeyNames="os_cislo">
-    <CommandItemTemplate><ks:GridCommandItemControl ID="prikazy" runat="server" /></CommandItemTemplate>
+    <CommandItemTemplate><ks:GridCommandItemControl ID="prikazy" runat="server" />
+      <asp:Button ID="excel" runat="server" Text="Excel" CommandName="ExportToExcel" /></CommandItemTemplate>
     <Columns>
       <telerik:GridBoundColumn DataField="os_cislo" HeaderText="Os. číslo" UniqueName="os_cislo" />
       <telerik:GridBoundColumn DataField="prijmeni" HeaderText="[%Příjmení%]" UniqueName="prijmeni" />

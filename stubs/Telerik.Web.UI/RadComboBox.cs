@@ -81,6 +81,14 @@ namespace Telerik.Web.UI
 
         protected override void RenderContents(HtmlTextWriter w)
         {
+            if (SelectedIndex < 0)
+            {
+                // With nothing selected a selected empty option is posted back, which changes nothing.
+                w.AddAttribute("value", "");
+                w.AddAttribute("selected", "selected");
+                w.RenderBeginTag(HtmlTextWriterTag.Option);
+                w.RenderEndTag();
+            }
             for (int i = 0; i < Items.Count; i++)
             {
                 w.AddAttribute("value", Items[i].Value ?? "");

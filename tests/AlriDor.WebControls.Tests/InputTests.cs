@@ -69,6 +69,8 @@ namespace AlriDor.WebControls.Tests
             var b = new Browser();
             string page = "Inputs.aspx?user=" + user;
             Assert.DoesNotContain(restored, b.Get(page));
+            b.Post();
+            Assert.Null(Browser.Db("SELECT hodnota FROM uzivatelske_nastaveni WHERE os_cislo = @p0 AND klic = @p1", (decimal)user, key));
             b.Post("", "", (field, value));
             Assert.Equal(stored, Browser.Db("SELECT hodnota FROM uzivatelske_nastaveni WHERE os_cislo = @p0 AND klic = @p1", (decimal)user, key));
             Assert.Contains(restored, new Browser().Get(page));
@@ -80,8 +82,8 @@ namespace AlriDor.WebControls.Tests
             string html = new Browser().Get("Inputs.aspx?user=19");
             string Select(string name) => Regex.Match(html, "name=\"" + name + "\".*?</select>", RegexOptions.Singleline).Value;
             Assert.Matches("^[^>]*>\\s*<option value=\"x\" selected", Select("cbx1"));
-            Assert.Matches("^[^>]*>\\s*<option value=\"\">", Select("cbx2"));
-            Assert.DoesNotContain("selected", Select("cbx2"));
+            Assert.Matches("^[^>]*>\\s*<option value=\"\" selected=\"selected\">\\s*</option>\\s*<option value=\"\">", Select("cbx2"));
+            Assert.Single(Regex.Matches(Select("cbx2"), " selected="));
             Assert.False(Checked(html, "cbl2\\$0"));
             Assert.True(Checked(html, "cbl2\\$1") && Checked(html, "cbl2\\$2"));
             Assert.Contains(">11,2<", html);
