@@ -66,13 +66,14 @@ namespace AlriDor.WebControls.Tests
         [InlineData(18, "cbl$1", "b", "cbl_b", "True", "name=\"cbl$1\" checked")]
         public void ChoiceIsSavedAndRestoredOnTheNextFirstVisit(int user, string field, string value, string key, string stored, string restored)
         {
+            object Stored() => Browser.Db("SELECT hodnota FROM uzivatelske_nastaveni WHERE os_cislo = @p0 AND klic = @p1", (decimal)user, key);
             var b = new Browser();
             string page = "Inputs.aspx?user=" + user;
             Assert.DoesNotContain(restored, b.Get(page));
             b.Post();
-            Assert.Null(Browser.Db("SELECT hodnota FROM uzivatelske_nastaveni WHERE os_cislo = @p0 AND klic = @p1", (decimal)user, key));
+            Assert.Null(Stored());
             b.Post("", "", (field, value));
-            Assert.Equal(stored, Browser.Db("SELECT hodnota FROM uzivatelske_nastaveni WHERE os_cislo = @p0 AND klic = @p1", (decimal)user, key));
+            Assert.Equal(stored, Stored());
             Assert.Contains(restored, new Browser().Get(page));
         }
 
