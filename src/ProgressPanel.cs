@@ -94,7 +94,7 @@ namespace AlriDor.WebControls
             base.CreateChildControls();
 
             Table progTable = new Table();
-            progTable.Attributes.Add("border-collapse", "collapse");
+            progTable.Style.Add("border-collapse", "collapse");
             progTable.BorderColor = Color.Red;
             progTable.BackColor = Color.White;
             progTable.CellPadding = 2;

@@ -166,9 +166,9 @@ namespace AlriDor.WebControls
         }
         private void _grid_PreRender(object sender, EventArgs e)
         {
-            // A single match is selected automatically in DataBound, so the panel also hides
-            // itself.
-            if (((TGridView)sender).Rows.Count == 1)
+            // A single match (one row on the only page) is selected automatically in DataBound,
+            // so the panel also hides itself.
+            if (((TGridView)sender).Rows.Count == 1 && ((TGridView)sender).PageCount == 1)
             {
                 ScriptManager.RegisterStartupScript(this, GetType(), "avce_hide", "avce_zobr=false;", true);
             }
@@ -178,10 +178,10 @@ namespace AlriDor.WebControls
         private void _grid_DataBound(object sender, EventArgs e)
         {
             var grid = (TGridView)sender;
-            if (grid.Rows.Count == 1)
+            if (grid.Rows.Count == 1 && grid.PageCount == 1)
             {
-                // With one result, DataKeys[0] is that row and its employee number is sent on
-                // straight away.
+                // With one result (one row on the only page), DataKeys[0] is that row and its
+                // employee number is sent on straight away.
                 decimal osCislo = Convert.ToDecimal(grid.DataKeys[0]["os_cislo"]);
                 OsCisloZmena.Nastavit(this, osCislo);
             }
@@ -215,6 +215,7 @@ namespace AlriDor.WebControls
             // empty.
             if (!String.IsNullOrEmpty(SearchCriteria))
             {
+                EnsureChildControls();
                 _ds.SelectParameters[0].DefaultValue = SearchCriteria;
                 // The source is attached only here, so the grid never queries until there is
                 // something to search for.

@@ -93,7 +93,8 @@ namespace AlriDor.WebControls
                 object size = ViewState[this.ID + "_backGroundSize"];
                 if (size == null && Image != null && !string.IsNullOrEmpty(Image.ImageUrl))
                 {
-                    size = System.Drawing.Image.FromFile(System.Web.HttpContext.Current.Server.MapPath(Image.ImageUrl.CutFromRight("?"))).Size;
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(System.Web.HttpContext.Current.Server.MapPath(Image.ImageUrl.CutFromRight("?"))))
+                        size = image.Size;
                     ViewState[this.ID + "_backGroundSize"] = size;
                 }
 
@@ -186,11 +187,11 @@ namespace AlriDor.WebControls
                                 {
                                     case BinaryImageResizeMode.Fit:
                                         // "contain" fits the whole image inside the button;
-                                        // "cover" fills the button and may crop the image.
+                                        // "100% 100%" stretches it to fill the button.
                                         this.Style.Add("background-size", "contain");
                                         break;
                                     case BinaryImageResizeMode.Stretch:
-                                        this.Style.Add("background-size", "cover");
+                                        this.Style.Add("background-size", "100% 100%");
                                         break;
                                 }
                             }
@@ -220,8 +221,8 @@ namespace AlriDor.WebControls
 
             if (AutoPostBack && !string.IsNullOrEmpty(NotifikaceText))
             {
-                // The notification appears only when page validation passed.
-                if (AutoPostBack && Page.IsValid)
+                // The notification appears only when page validation passed, or did not run.
+                if (AutoPostBack && (!CausesValidation || Page.IsValid))
                 {
                     MessageBox.Notifikace(NotifikaceText, false);
                 }
@@ -242,7 +243,7 @@ namespace AlriDor.WebControls
                     if (!Page.ClientScript.IsClientScriptBlockRegistered(notifiName))
                     {
                         message = "function _notifikace" + this.ID + "(sender, args)";
-                        message += "{KSMaster.NotifikaceInfo('" + NotifikaceText + "');}";
+                        message += "{KSMaster.NotifikaceInfo('" + System.Web.HttpUtility.JavaScriptStringEncode(NotifikaceText) + "');}";
 
                         ScriptManager.RegisterClientScriptBlock(Page, Page.GetType(), notifiName, message, true);
                     }

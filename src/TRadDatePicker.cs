@@ -124,10 +124,9 @@ namespace AlriDor.WebControls
 
             if (!this.DesignMode)
             {
-                // Only the first instance to prerender registers the block. Its grid and picker
-                // client IDs are baked into the script, and only that instance gets the
-                // OnValueChanged handler.
-                if (!this.Page.ClientScript.IsClientScriptBlockRegistered("TRadDatePicker"))
+                // Each picker linked to a grid registers its own block and function, named by its
+                // client ID, with its grid and picker client IDs baked into the script.
+                if (!this.Page.ClientScript.IsClientScriptBlockRegistered("TRadDatePicker" + this.ClientID))
                 {
                     string script = "";
                     if (!string.IsNullOrWhiteSpace(_parentGridId))
@@ -135,8 +134,8 @@ namespace AlriDor.WebControls
                         TRadGrid parent = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
                         if (parent != null)
                         {
-                            script = "var grid_id = '" + parent.ClientID + "';\n";
-                            script += "function TRadDatePickerSelected() {\n";
+                            script = "function TRadDatePickerSelected" + this.ClientID + "() {\n";
+                            script += "var grid_id = '" + parent.ClientID + "';\n";
                             script += "var Picker = $find('" + this.ClientID + "');";
                             script += "if (typeof grid_id !== 'undefined') {\n";
                             // The picked date is written as yyyy-MM-dd to both datumOd and
@@ -151,14 +150,13 @@ namespace AlriDor.WebControls
                                 "\ngrid.get_element().setAttribute('datumDo', '' ); " +
                                 "\n}\n}";
                             script += "return false;}";
+                            this.DateInput.ClientEvents.OnValueChanged = "TRadDatePickerSelected" + this.ClientID;
                         }
-                        this.DateInput.ClientEvents.OnValueChanged = "TRadDatePickerSelected";
                     }
-                    // Without a linked grid nothing is registered, so the key stays free for a
-                    // grid-linked picker rendered later.
+                    // Without a linked grid nothing is registered.
                     if (script != "")
                     {
-                        this.Page.ClientScript.RegisterClientScriptBlock(this.Page.GetType(), "TRadDatePicker", script, true);
+                        this.Page.ClientScript.RegisterClientScriptBlock(this.Page.GetType(), "TRadDatePicker" + this.ClientID, script, true);
                     }
                 }
             }

@@ -12,7 +12,7 @@ using AlriDor;
 
 namespace AlriDor.WebControls
 {
-    [ToolboxData("<{0}:TRadDatePickerInterval Runat=\"server\" ></{0}:TRadObdobiInterval>")]
+    [ToolboxData("<{0}:TRadDatePickerInterval Runat=\"server\" ></{0}:TRadDatePickerInterval>")]
     [ParseChildren(true), PersistChildren(false)]
     [DefaultEvent("SelectedDateChanged")]
     [DefaultProperty("SelectedDate")]
@@ -60,8 +60,8 @@ namespace AlriDor.WebControls
                         TRgrid.Rebind();
                 }
             }
-            // This writes back into the picker that just changed. A null NewDate (a cleared
-            // picker) would throw in the setter, because it reads value.Value.
+            // This writes back into the picker that just changed; a null NewDate (a cleared
+            // picker) clears it.
             SelectedDateOd = e.NewDate;
             OnSelectedDateChangedOd(sender, e);
         }
@@ -165,11 +165,10 @@ namespace AlriDor.WebControls
                     return null;
             }
 
-            // A null value is not allowed here. value.Value throws InvalidOperationException when
-            // the nullable is empty.
+            // A null value clears the picker.
             set
             {
-                _pickerOd.SelectedDate = value.Value;
+                _pickerOd.SelectedDate = value;
             }
         }
 
@@ -187,10 +186,10 @@ namespace AlriDor.WebControls
                     return null;
             }
 
-            // The same rule as SelectedDateOd applies: assigning null throws.
+            // The same rule as SelectedDateOd applies: assigning null clears the picker.
             set
             {
-                _pickerDo.SelectedDate = value.Value;
+                _pickerDo.SelectedDate = value;
             }
         }
 
@@ -323,17 +322,18 @@ namespace AlriDor.WebControls
             if (!DesignMode && this.Page.ClientScript.IsClientScriptBlockRegistered("TRadDatePickerInterval") == false)
             {
                 TRadGrid TRgrid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
-                // grid_id is declared as a page-level variable only when a grid is found. The
-                // client function checks typeof grid_id to decide whether to copy dates onto the
-                // grid element.
-                string scriptText = TRgrid != null ? "var grid_id = '" + TRgrid.ClientID + "';\n" : "";
+                // grid_id is declared inside this control's function: the grid's client ID when a
+                // grid is found, else undefined. The client function checks typeof grid_id to
+                // decide whether to copy dates onto the grid element.
+                string gridId = TRgrid != null ? "'" + TRgrid.ClientID + "'" : "undefined";
 
                 // The client script keeps from <= to. Changing "from" past "to" moves "to" up to
                 // match, and the reverse moves "from" down. The range dates are then stored as
                 // yyyy-MM-dd attributes on the grid's element.
-                scriptText +=
+                string scriptText =
                         "function " + this.ID + "_OnDateSelected" +
                         "(sender, eventArgs) {" + "\n" +
+                    "var grid_id = " + gridId + ";" + "\n" +
                     "var datePicker_od = $find('" + _pickerOd.ClientID + "');" + "\n" +
                     "var datePicker_do = $find('" + _pickerDo.ClientID + "');" + "\n" +
 

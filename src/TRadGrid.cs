@@ -1282,7 +1282,7 @@ namespace AlriDor.WebControls
 				var cmdScript = @"
                 <script type=""text/javascript"">
                     var stopPropagation = false;
-                    function grid_CasOnCommand(sender, args) {
+                    function grid_CasOnCommand" + radGrid.ClientID + @"(sender, args) {
                         var arg = args.get_commandArgument();
                         if (args.get_commandName() === 'Filter' && arg !== null && arg !== '' && arg !== undefined) {
                             var f = arg.split('|?');
@@ -1308,22 +1308,21 @@ namespace AlriDor.WebControls
                     }
                 </script>";
 
-				if (!radGrid.Page.ClientScript.IsClientScriptBlockRegistered("onGridCasCommandScript"))
+				if (!radGrid.Page.ClientScript.IsClientScriptBlockRegistered("onGridCasCommandScript" + radGrid.ClientID))
 				{
-					radGrid.Page.ClientScript.RegisterClientScriptBlock(typeof(RadGrid), "onGridCasCommandScript", cmdScript);
+					radGrid.Page.ClientScript.RegisterClientScriptBlock(typeof(RadGrid), "onGridCasCommandScript" + radGrid.ClientID, cmdScript);
 				}
 
 				// After each partial postback, the handler is attached again only when the grid
 				// has no command handler, so a handler already attached to the grid is not
 				// overwritten.
-				var regiCommand = @"<script type=""text/javascript"">Sys.WebForms.PageRequestManager.getInstance().add_endRequest(function () {var grid = $find('" + radGrid.ClientID + @"');if (grid) {var events = grid.get_events()._list;if (!events || !events.command) {grid.add_command(grid_CasOnCommand);}}});</script>";
+				var regiCommand = @"<script type=""text/javascript"">Sys.WebForms.PageRequestManager.getInstance().add_endRequest(function () {var grid = $find('" + radGrid.ClientID + @"');if (grid) {var events = grid.get_events()._list;if (!events || !events.command) {grid.add_command(grid_CasOnCommand" + radGrid.ClientID + @");}}});</script>";
 				
-				// The script key is fixed rather than per grid, so on a page with several grids
-				// that have time columns, only the first grid to get here registers this startup
-				// script.
-				if (!radGrid.Page.ClientScript.IsStartupScriptRegistered("onCasColumnCommandScript"))
+				// The script keys and the command function are per grid, so on a page with several
+				// grids that have time columns, each grid gets its own handler listing its columns.
+				if (!radGrid.Page.ClientScript.IsStartupScriptRegistered("onCasColumnCommandScript" + radGrid.ClientID))
 				{
-					radGrid.Page.ClientScript.RegisterStartupScript(typeof(GridCasColumn), "onCasColumnCommandScript", regiCommand);
+					radGrid.Page.ClientScript.RegisterStartupScript(typeof(GridCasColumn), "onCasColumnCommandScript" + radGrid.ClientID, regiCommand);
 				}
 			}
 		}

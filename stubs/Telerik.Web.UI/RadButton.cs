@@ -23,6 +23,7 @@ namespace Telerik.Web.UI
         public bool Checked { get => (bool?)ViewState["Checked"] ?? false; set => ViewState["Checked"] = value; }
         public ButtonToggleType ToggleType { get; set; }
         public bool AutoPostBack { get; set; } = true;
+        public bool CausesValidation { get; set; } = true;
         public string CommandName { get; set; } = "";
         public string OnClientLoad { get; set; }
         public string OnClientClicking { get; set; } = "";
@@ -88,7 +89,7 @@ namespace Telerik.Web.UI
 
         void IPostBackEventHandler.RaisePostBackEvent(string eventArgument)
         {
-            Page.Validate();
+            if (CausesValidation) Page.Validate();
             OnClick(new ButtonClickEventArgs());
             RaiseBubbleEvent(this, new CommandEventArgs(CommandName, ""));
         }

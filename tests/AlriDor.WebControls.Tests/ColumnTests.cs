@@ -70,7 +70,11 @@ namespace AlriDor.WebControls.Tests
             {
                 var b = new Browser();
                 Assert.Contains(">" + cell + "</span>", b.Get("GridCas.aspx"));
-                Assert.Contains("const c = new Set(['minuty']);", b.Html);
+                foreach (var (grid, column) in new[] { ("grid", "minuty"), ("grid2", "cas2") })
+                {
+                    Assert.Matches("function grid_CasOnCommand" + grid + "\\(sender, args\\) {[^}]*const c = new Set\\(\\['" + column + "'\\]\\);", b.Html);
+                    Assert.Contains("$find('" + grid + "');if (grid) {var events = grid.get_events()._list;if (!events || !events.command) {grid.add_command(grid_CasOnCommand" + grid + ");", b.Html);
+                }
                 b.Post("grid", "Filter;minuty|?95|?EqualTo");
                 Assert.Contains("value=\"" + filter + "\"", b.Html);
                 Assert.DoesNotContain(cell, b.Html);

@@ -46,13 +46,17 @@ namespace AlriDor.WebControls.Tests
             Assert.Contains("datumOd=\"\" datumDo=\"\"", b.Html);
         }
 
-        // Issue 6, fault 5: the unlinked picker "plain" renders first and took the script's key.
+        // Issue 6, fault 5: the unlinked picker "plain" renders first and took the script's key; a second
+        // picker linked to another grid got no script of its own.
         [Fact]
-        public void GridLinkedPickerAfterAnUnlinkedOneGetsItsScript()
+        public void EachGridLinkedPickerGetsItsOwnScript()
         {
             string html = new Browser().Get("Dates.aspx?user=32");
-            Assert.Contains("var grid_id = 'grid';\nfunction TRadDatePickerSelected() {\nvar Picker = $find('linked');", html);
-            Assert.Contains("name=\"linked\" value=\"" + Today + "\" data-onvaluechanged=\"TRadDatePickerSelected\"", html);
+            foreach (var (picker, grid) in new[] { ("linked", "grid"), ("linked2", "grid2") })
+            {
+                Assert.Contains("function TRadDatePickerSelected" + picker + "() {\nvar grid_id = '" + grid + "';\nvar Picker = $find('" + picker + "');", html);
+                Assert.Contains("name=\"" + picker + "\" value=\"" + Today + "\" data-onvaluechanged=\"TRadDatePickerSelected" + picker + "\"", html);
+            }
         }
 
         [Fact]
@@ -62,13 +66,15 @@ namespace AlriDor.WebControls.Tests
             b.Get("Dates.aspx?user=33");
             Assert.Matches("\\[%Od%\\]:</span></td><td><span data-ondateselected=\"iv_OnDateSelected\"[^>]*><input type=\"text\" name=\"iv\\$PickerOd\" value=\"" + Today + "\" readonly", b.Html);
             Assert.Contains("[%Do%]:</span></td><td><span data-ondateselected=\"iv_OnDateSelected\"", b.Html);
-            Assert.Contains("function iv_OnDateSelected(sender, eventArgs) {\nvar datePicker_od = $find('iv_PickerOd');\nvar datePicker_do = $find('iv_PickerDo');", b.Html);
-            Assert.Contains("var grid_id = 'grid';\nfunction ivg_OnDateSelected(", b.Html);
+            Assert.Contains("function iv_OnDateSelected(sender, eventArgs) {\nvar grid_id = undefined;\nvar datePicker_od = $find('iv_PickerOd');\nvar datePicker_do = $find('iv_PickerDo');", b.Html);
+            Assert.Contains("function ivg_OnDateSelected(sender, eventArgs) {\nvar grid_id = 'grid';\n", b.Html);
             b.Post("", "", ("ivg$PickerOd", "1.3.2024"));
             b.Post("", "", ("ivg$PickerDo", "20.3.2024"));
             Assert.Contains("datumOd=\"2024-03-01\" datumDo=\"2024-03-20\"", b.Html);
             Assert.Contains("\"SelectedDatumOd\":\"2024-03-01T00:00:00\",\"SelectedDatumDo\":\"2024-03-20", Setting(33));
             Assert.Equal("20.3.2024", Value(new Browser().Get("Dates.aspx?user=33"), "ivg$PickerDo"));
+            b.Post("", "", ("ivg$PickerOd", ""));
+            Assert.Contains("datumOd=\"\" datumDo=\"2024-03-20\"", b.Html);
         }
 
         // Issue 6, fault 3: the interval had no SelectedDateChanged event for the page to subscribe to.

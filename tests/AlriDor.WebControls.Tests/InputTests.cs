@@ -33,14 +33,15 @@ namespace AlriDor.WebControls.Tests
             b.Get("Inputs.aspx?user=13&req=1");
             b.Post("save");
             Assert.DoesNotContain("KSMaster.NotifikaceInfo(\"", b.Html);
+            Assert.Contains("KSMaster.NotifikaceInfo(\"Záznam byl uložen\")", b.Post("save2"));
         }
 
-        // Issue 6, fault 4: both buttons used one client function _notifikace.
+        // Issue 6, fault 4: both buttons used one client function _notifikace. The apostrophe is escaped.
         [Fact]
         public void TwoNotifyingButtonsEachCallTheirOwnClientFunction()
         {
             string html = new Browser().Get("Inputs.aspx?user=13");
-            foreach (var (id, text) in new[] { ("conf", "Hotovo"), ("conf2", "Jinak") })
+            foreach (var (id, text) in new[] { ("conf", "Hotovo"), ("conf2", "Jinak\\u0027s") })
             {
                 Assert.Contains("function _notifikace" + id + "(sender, args){KSMaster.NotifikaceInfo('" + text + "');}", html);
                 Assert.Contains("add_clicked(_notifikace" + id + ")", html);

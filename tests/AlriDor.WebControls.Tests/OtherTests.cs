@@ -47,7 +47,12 @@ namespace AlriDor.WebControls.Tests
                 new DateTime(2020, 1, 1), DateTime.Today.AddDays(-1));
             string Row(string html, string osCislo) => Regex.Split(html, "<tr").First(r => r.Contains(">" + osCislo + "<"));
             const string Hide = "avce_zobr=false;";
+            Browser.Db("INSERT INTO pracovnici SELECT 9110 + g, 'Pagová', 'E', 'S1', @p0, NULL FROM generate_series(0, 30) g", new DateTime(2020, 1, 1));
             var b = new Browser();
+            Assert.Equal(30, Regex.Matches(b.Get("Others.aspx?q=PAGOV"), "Pagov").Count);
+            b.Post("zam$grid_search_zam", "Page$2");
+            Assert.DoesNotContain(Hide, b.Html);
+            Assert.Contains("<span id=\"vybrany\"></span>", b.Post());
             b.Get("Others.aspx");
             Assert.DoesNotContain("Zkouškov", b.Html);
             b.Post("", "", ("q", "ZKOUŠK"), ("hledej", ""));

@@ -19,7 +19,7 @@
 
     protected void grid_NeedDataSource(object sender, Telerik.Web.UI.GridNeedDataSourceEventArgs e)
     {
-        grid.DataSource = new System.Data.DataTable();
+        ((Telerik.Web.UI.RadGrid)sender).DataSource = new System.Data.DataTable();
     }
 
     protected void iv_SelectedDateChanged(object sender, Telerik.Web.UI.Calendar.SelectedDateChangedEventArgs e)
@@ -34,6 +34,8 @@
 <ks:TRadDatePicker ID="linked" runat="server" ParenRadGridID="grid" />
 <ks:TRadDatePickerInterval ID="ivg" runat="server" ParenRadGridID="grid" />
 <ks:TRadGrid ID="grid" runat="server" UseSaveSetting="true" OnNeedDataSource="grid_NeedDataSource" />
+<ks:TRadDatePicker ID="linked2" runat="server" ParenRadGridID="grid2" />
+<ks:TRadGrid ID="grid2" runat="server" OnNeedDataSource="grid_NeedDataSource" />
 <ks:TRadCalendar ID="cal" runat="server" />
 <asp:TextBox ID="tb" runat="server" /><ks:TCalendarExtender ID="ext" runat="server" TargetControlID="tb" />
 <asp:PlaceHolder ID="en" runat="server" />

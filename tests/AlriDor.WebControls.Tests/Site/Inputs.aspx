@@ -36,8 +36,9 @@
 <asp:ScriptManager runat="server" />
 <ks:TRadButton ID="tog" runat="server" ToggleType="CheckBox" UseSaveSetting="true" Text="Toggle" />
 <ks:TRadButton ID="conf" runat="server" AutoPostBack="false" ConfirmText="Opravdu?" ConfirmTitle="[%Pozor%]" NotifikaceText="Hotovo" />
-<ks:TRadButton ID="conf2" runat="server" AutoPostBack="false" NotifikaceText="Jinak" />
+<ks:TRadButton ID="conf2" runat="server" AutoPostBack="false" NotifikaceText="Jinak's" />
 <ks:TRadButton ID="save" runat="server" NotifikaceText="[%Uloženo%]" />
+<ks:TRadButton ID="save2" runat="server" NotifikaceText="[%Uloženo%]" CausesValidation="false" />
 <ks:TRadButton ID="img" runat="server" Width="10px" Height="10px" ResizeMode="Fit" Image-ImageUrl="~/big.png?v=1" />
 <ks:TRadButtonBezMES ID="bezmes" runat="server" />
 <ks:TRadButtonPrimiPodrizeni ID="primi" runat="server" />

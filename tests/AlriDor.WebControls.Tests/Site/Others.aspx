@@ -9,7 +9,11 @@
             TRegisteredScripts.AddScriptToPage(this, "~/a.js", "a");
             TRegisteredScripts.AddCssStyleToPage(this, i == 0 ? "~/a.css" : "~/a.css?v=1");
         }
-        if (!IsPostBack) zam.DataBind();
+        if (!IsPostBack)
+        {
+            zam.SearchCriteria = Request.QueryString["q"];
+            zam.DataBind();
+        }
     }
 
     protected void hledej_Click(object sender, EventArgs e)
