@@ -38,7 +38,7 @@ namespace AlriDor.WebControls
             }
             set
             {
-                this.ViewState["_af"] = (object)value;
+                this.ViewState["_af"] = value;
                 this.OnColumnChanged();
             }
         }
@@ -60,7 +60,7 @@ namespace AlriDor.WebControls
             }
             set
             {
-                this.ViewState["_as"] = (object)value;
+                this.ViewState["_as"] = value;
                 this.OnColumnChanged();
             }
         }
@@ -79,7 +79,7 @@ namespace AlriDor.WebControls
             }
             set
             {
-                this.ViewState[nameof(DataField)] = (object)value;
+                this.ViewState[nameof(DataField)] = value;
                 this.OnColumnChanged();
             }
         }
@@ -103,7 +103,7 @@ namespace AlriDor.WebControls
                 return (bool)obj;
             }
             // Unlike the other setters, this one does not call OnColumnChanged.
-            set => ViewState["_cb"] = (object)value;
+            set => ViewState["_cb"] = value;
         }
 
         private string textHeader => Obecne.ReadGlobalResource.ZmenaTextu("[%MES%]");
@@ -142,8 +142,8 @@ namespace AlriDor.WebControls
             GridMESColumn gridMesColumn = new GridMESColumn();
             // The data field, filtering, sorting and client-binding flags are copied on top of the
             // base properties.
-            gridMesColumn.CopyBaseProperties((GridColumn)this);
-            return (GridColumn)gridMesColumn;
+            gridMesColumn.CopyBaseProperties(this);
+            return gridMesColumn;
         }
 
         protected override void CopyBaseProperties(GridColumn fromColumn)
@@ -159,8 +159,8 @@ namespace AlriDor.WebControls
         public override IDictionary GetCustomPropertyDataFields(object dataItemInstance)
         {
             System.Collections.Hashtable hashtable = new System.Collections.Hashtable();
-            Telerik.Web.UI.GridColumn.AddSubPropertyFieldInfo((IDictionary)hashtable, this.DataField, dataItemInstance);
-            return (IDictionary)hashtable;
+            Telerik.Web.UI.GridColumn.AddSubPropertyFieldInfo(hashtable, this.DataField, dataItemInstance);
+            return hashtable;
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace AlriDor.WebControls
         protected virtual void OnDataBindColumn(object sender, EventArgs e)
         {
             Label label = (Label)sender;
-            object dataItem = getBindingParentItem((Control)label).DataItem;
+            object dataItem = getBindingParentItem(label).DataItem;
             object obj = null;
 
             // Evaluation errors, such as a missing field, are swallowed and the cell stays empty.
@@ -255,7 +255,7 @@ namespace AlriDor.WebControls
             GridDataItem gridDataItem = item as GridDataItem;
             // An empty icon label gets a non-breaking space so the cell keeps its height.
             if (gridDataItem != null && cell.Controls.Count > 0 && cell.Controls[0] is Label && string.IsNullOrEmpty((cell.Controls[0] as Label).CssClass))
-                cell.Controls.Add((Control)new LiteralControl("&nbsp;"));
+                cell.Controls.Add(new LiteralControl("&nbsp;"));
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "Unknown exception can be thrown.")]
@@ -274,7 +274,7 @@ namespace AlriDor.WebControls
             if (!string.IsNullOrEmpty(DataField))
                 label.DataBinding += new EventHandler(this.OnDataBindColumn);
 
-            cell.Controls.Add((Control)label);
+            cell.Controls.Add(label);
         }
 
         protected override string GetCurrentFilterValueFromControl(TableCell cell)
@@ -282,7 +282,7 @@ namespace AlriDor.WebControls
             if (this.DataType == typeof(bool))
             {
                 List<RadToggleButton> list = cell.FindControlRecursive<RadToggleButton>();
-                RadToggleButton radToggleButton = (list != null ? list.FirstOrDefault<RadToggleButton>() : null);
+                RadToggleButton radToggleButton = (list != null ? list.FirstOrDefault() : null);
                 if (radToggleButton != null)
                 {
                     // The toggle state maps to the grid's filter value: GreaterThan means true,
@@ -307,50 +307,36 @@ namespace AlriDor.WebControls
         protected override void SetCurrentFilterValueToControl(TableCell cell)
         {
             List<RadToggleButton> list = cell.FindControlRecursive<RadToggleButton>();
-            RadToggleButton radToggleButton = (list != null ? list.FirstOrDefault<RadToggleButton>() : null);
+            RadToggleButton radToggleButton = (list != null ? list.FirstOrDefault() : null);
             if (radToggleButton != null)
             {
-                RadToggleButton radToggleButton2;
                 // For boolean data, the stored filter value picks the state. Anything other than
                 // "true" or "false" resets it to NoFilter.
                 if (this.DataType == typeof(bool))
                 {
-                    if (!(this.CurrentFilterValue == "true"))
+                    if (this.CurrentFilterValue != "true")
                     {
-                        if (!(this.CurrentFilterValue == "false"))
+                        if (this.CurrentFilterValue != "false")
                         {
-                            radToggleButton2 = radToggleButton;
-                            Telerik.Web.UI.GridKnownFunction gridKnownFunction = Telerik.Web.UI.GridKnownFunction.NoFilter;
-                            string str = gridKnownFunction.ToString();
-                            radToggleButton2.SetSelectedToggleStateByValue(str);
+                            radToggleButton.SetSelectedToggleStateByValue(GridKnownFunction.NoFilter.ToString());
                             radToggleButton.ToolTip = textToggleVsichni;
                         }
                         else
                         {
-                            radToggleButton2 = radToggleButton;
-                            Telerik.Web.UI.GridKnownFunction gridKnownFunction = Telerik.Web.UI.GridKnownFunction.EqualTo;
-                            string str = gridKnownFunction.ToString();
-                            radToggleButton2.SetSelectedToggleStateByValue(str);
+                            radToggleButton.SetSelectedToggleStateByValue(GridKnownFunction.EqualTo.ToString());
                             radToggleButton.ToolTip = textToggleNeniMes;
                         }
                     }
                     else
                     {
-                        radToggleButton2 = radToggleButton;
-                        Telerik.Web.UI.GridKnownFunction gridKnownFunction = Telerik.Web.UI.GridKnownFunction.GreaterThan;
-                        string str = gridKnownFunction.ToString();
-                        radToggleButton2.SetSelectedToggleStateByValue(str);
+                        radToggleButton.SetSelectedToggleStateByValue(GridKnownFunction.GreaterThan.ToString());
                         radToggleButton.ToolTip = textToggleJeMes;
                     }
                 }
                 else
                 {
-                    radToggleButton2 = radToggleButton;
-                    Telerik.Web.UI.GridKnownFunction currentFilterFunction = this.CurrentFilterFunction;
-                    string str = currentFilterFunction.ToString();
-                    radToggleButton2.SetSelectedToggleStateByValue(str);
-                    currentFilterFunction = this.CurrentFilterFunction;
-                    switch (currentFilterFunction)
+                    radToggleButton.SetSelectedToggleStateByValue(this.CurrentFilterFunction.ToString());
+                    switch (this.CurrentFilterFunction)
                     {
                         case Telerik.Web.UI.GridKnownFunction.EqualTo:
                             radToggleButton.ToolTip = this.textToggleNeniMes;
@@ -372,7 +358,7 @@ namespace AlriDor.WebControls
         {
             if (this.FilterTemplate != null)
             {
-                this.FilterTemplate.InstantiateIn((Control)cell);
+                this.FilterTemplate.InstantiateIn(cell);
             }
             else
             {
@@ -406,7 +392,7 @@ namespace AlriDor.WebControls
                         + "}";
                 };
 
-                cell.Controls.Add((Control)toggle);
+                cell.Controls.Add(toggle);
 
                 Button filterImage = new ElasticButton("t-font-icon rgIcon rgFilterIcon")
                 {
@@ -443,7 +429,7 @@ namespace AlriDor.WebControls
                     UniqueName,
                     toggle.ClientID);
 
-                cell.Controls.Add((Control)filterImage);
+                cell.Controls.Add(filterImage);
             }
         }
 
