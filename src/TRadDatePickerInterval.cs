@@ -47,17 +47,17 @@ namespace AlriDor.WebControls
                 // The grid is looked up again on each event and is not cached, because the page
                 // control tree may differ between requests. If it is not found, only the pickers'
                 // own value changes.
-                TRadGrid TRgrid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
-                if (TRgrid != null)
+                TRadGrid grid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
+                if (grid != null)
                 {
                     // The grid's date filter is updated first and saved through SetSave. Rebind
                     // only happens with AutoPostBack, so that the grid is redrawn with the new
                     // date.
-                    TRgrid.Datum.SelectedDatumOd = e.NewDate;
-                    TRgrid.SetSave();
+                    grid.Datum.SelectedDatumOd = e.NewDate;
+                    grid.SetSave();
 
                     if (this.AutoPostBack == true)
-                        TRgrid.Rebind();
+                        grid.Rebind();
                 }
             }
             // This writes back into the picker that just changed; a null NewDate (a cleared
@@ -109,14 +109,14 @@ namespace AlriDor.WebControls
             // Pokud je přiřazen k nějakému RadGridu, tak pri změně data bude čerpat nastavení a nastavovat datum daného rad gridu
             if (!string.IsNullOrWhiteSpace(_parentGridId))
             {
-                TRadGrid TRgrid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
-                if (TRgrid != null)
+                TRadGrid grid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
+                if (grid != null)
                 {
-                    TRgrid.Datum.SelectedDatumDo = e.NewDate;
-                    TRgrid.SetSave();
+                    grid.Datum.SelectedDatumDo = e.NewDate;
+                    grid.SetSave();
 
                     if (this.AutoPostBack == true)
-                        TRgrid.Rebind();
+                        grid.Rebind();
                 }
             }
             SelectedDateDo = e.NewDate;
@@ -296,11 +296,11 @@ namespace AlriDor.WebControls
             // Pokud je přiřazen k nějakému RadGridu, tak pri změně data bude čerpat nastavení a nastavovat datum daného rad gridu
             if (!string.IsNullOrWhiteSpace(_parentGridId))
             {
-                TRadGrid TRgrid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
-                if (TRgrid != null)
+                TRadGrid grid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
+                if (grid != null)
                 {
-                    _pickerOd.SelectedDate = TRgrid.Datum.SelectedDatumOd;
-                    _pickerDo.SelectedDate = TRgrid.Datum.SelectedDatumDo;
+                    _pickerOd.SelectedDate = grid.Datum.SelectedDatumOd;
+                    _pickerDo.SelectedDate = grid.Datum.SelectedDatumDo;
                 }
             }
             else
@@ -321,11 +321,11 @@ namespace AlriDor.WebControls
             // Javascript
             if (!DesignMode && this.Page.ClientScript.IsClientScriptBlockRegistered("TRadDatePickerInterval") == false)
             {
-                TRadGrid TRgrid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
+                TRadGrid grid = (TRadGrid)WebControlHelper.FindControlRecursive(this.Page, _parentGridId, typeof(TRadGrid));
                 // grid_id is declared inside this control's function: the grid's client ID when a
                 // grid is found, else undefined. The client function checks typeof grid_id to
                 // decide whether to copy dates onto the grid element.
-                string gridId = TRgrid != null ? "'" + TRgrid.ClientID + "'" : "undefined";
+                string gridId = grid != null ? "'" + grid.ClientID + "'" : "undefined";
 
                 // The client script keeps from <= to. Changing "from" past "to" moves "to" up to
                 // match, and the reverse moves "from" down. The range dates are then stored as
@@ -341,7 +341,6 @@ namespace AlriDor.WebControls
                     "var newDate_do = datePicker_do.get_selectedDate();" + "\n" +
 
                     "var str = sender._element.id;" + "\n" +
-                "var dsd = str.indexOf('PickerOd');" + "\n" +
 
                 "if (  str.indexOf('PickerOd') > -1 ) \n" +
                 "{\n" +
@@ -387,21 +386,21 @@ namespace AlriDor.WebControls
 
             base.CreateChildControls();
             
-            Table createdTable = new Table();
+            Table table = new Table();
 
 
             _pickerDo.Width = Unit.Pixel(115);
             _pickerOd.Width = Unit.Pixel(115);
 
-            TableRow dejtOdDejtDo_row = new TableRow();
-            TableCell DejtOd_DejtDo_cell1 = new TableCell();
-            TableCell DejtOd_DejtDo_cell2 = new TableCell();
-            TableCell DejtOd_DejtDo_cell3 = new TableCell();
-            TableCell DejtOd_DejtDo_cell4 = new TableCell();
-            createdTable.CssClass = "colapsedTable";
+            TableRow row = new TableRow();
+            TableCell cellTextOd = new TableCell();
+            TableCell cellPickerOd = new TableCell();
+            TableCell cellTextDo = new TableCell();
+            TableCell cellPickerDo = new TableCell();
+            table.CssClass = "colapsedTable";
 
-            DejtOd_DejtDo_cell2.Controls.Add(_pickerOd);
-            DejtOd_DejtDo_cell4.Controls.Add(_pickerDo);
+            cellPickerOd.Controls.Add(_pickerOd);
+            cellPickerDo.Controls.Add(_pickerDo);
 
             if (!string.IsNullOrWhiteSpace(_textOd) || !string.IsNullOrWhiteSpace(_textDo))
             {
@@ -410,23 +409,23 @@ namespace AlriDor.WebControls
                 labelOd.Text = _textOd;
                 labelOd.Style.Add(HtmlTextWriterStyle.PaddingLeft, "0px");
                 labelOd.Style.Add(HtmlTextWriterStyle.PaddingRight, "6px");
-                DejtOd_DejtDo_cell1.Controls.Add(labelOd);
+                cellTextOd.Controls.Add(labelOd);
 
                 TLabel labelDo = new TLabel();
                 labelDo.ID = "labelObdobiDo";
                 labelDo.Text = _textDo;
                 labelDo.Style.Add(HtmlTextWriterStyle.PaddingLeft, "0px");
                 labelDo.Style.Add(HtmlTextWriterStyle.PaddingRight, "6px");
-                DejtOd_DejtDo_cell3.Controls.Add(labelDo);
+                cellTextDo.Controls.Add(labelDo);
             }
             if (!string.IsNullOrWhiteSpace(_textOd) || !string.IsNullOrWhiteSpace(_textDo))
-                dejtOdDejtDo_row.Cells.Add(DejtOd_DejtDo_cell1);
-            dejtOdDejtDo_row.Cells.Add(DejtOd_DejtDo_cell2);
+                row.Cells.Add(cellTextOd);
+            row.Cells.Add(cellPickerOd);
             if (!string.IsNullOrWhiteSpace(_textOd) || !string.IsNullOrWhiteSpace(_textDo))
-                dejtOdDejtDo_row.Cells.Add(DejtOd_DejtDo_cell3);
-            dejtOdDejtDo_row.Cells.Add(DejtOd_DejtDo_cell4);
-            createdTable.Rows.Add(dejtOdDejtDo_row);
-            this.Controls.Add(createdTable);
+                row.Cells.Add(cellTextDo);
+            row.Cells.Add(cellPickerDo);
+            table.Rows.Add(row);
+            this.Controls.Add(table);
         }
     }
 }
