@@ -44,7 +44,7 @@ namespace AlriDor.WebControls
         }
 
         private bool _autoFilterWidth = true;
-        private bool _default_filter = true;
+        private bool _defaultFilter = true;
         private DateS _datum;
         private Strediska _strediska;
         private PracovniPomery _pracPom;
@@ -212,12 +212,7 @@ namespace AlriDor.WebControls
             {
                 try
                 {
-                    object o = MasterTableView.FindControlRecursive<GridCommandItemControl>().FirstOrDefault();
-                    if (o != null)
-                    {
-                        return (GridCommandItemControl)o;
-                    }
-                    return null;
+                    return MasterTableView.FindControlRecursive<GridCommandItemControl>().FirstOrDefault();
                 }
                 catch
                 {
@@ -477,11 +472,11 @@ namespace AlriDor.WebControls
         {
             get
             {
-                return _default_filter;
+                return _defaultFilter;
             }
             set
             {
-                _default_filter = value;
+                _defaultFilter = value;
             }
         }
 
@@ -676,11 +671,11 @@ namespace AlriDor.WebControls
             }
 
             // Pokus o přeložení textů v řádcích
-            foreach (GridDataItem filter in this.Items)
+            foreach (GridDataItem item in this.Items)
             {
-                foreach (Control filterToTranslate in filter.Controls)
+                foreach (Control control in item.Controls)
                 {
-                    WebControlHelper.ProjdiControls(filterToTranslate, new object(), WebControlHelper.ZmenaTextu);
+                    WebControlHelper.ProjdiControls(control, new object(), WebControlHelper.ZmenaTextu);
                 }
             }
 
@@ -727,7 +722,7 @@ namespace AlriDor.WebControls
                 // head element with runat="server".
                 this.Page.Header.Controls.Add(filterCSS);
             }
-            if (_default_filter && !this.Page.ClientScript.IsClientScriptBlockRegistered("filter_default"))
+            if (_defaultFilter && !this.Page.ClientScript.IsClientScriptBlockRegistered("filter_default"))
             {
                 var script = "<script type=\"text/javascript\">" +
                              "function fireFilterCommand(gridId,uniqueName, filterFunction, inputElement, args) {" +
@@ -895,12 +890,12 @@ namespace AlriDor.WebControls
                             {
                                 // For string bound and template columns, Enter filters with
                                 // Contains; every other column uses EqualTo.
-                                string CONTAINS = "EqualTo";
+                                string filterFunction = "EqualTo";
                                 switch (filterColumn.ColumnType)
                                 {
                                     case "GridBoundColumn":
                                     case "GridTemplateColumn":
-                                        if (filterColumn.DataType == typeof(string)) { CONTAINS = "Contains"; }
+                                        if (filterColumn.DataType == typeof(string)) { filterFunction = "Contains"; }
                                         break;
                                     case "GridDateTimeColumn":
                                         if (webControl is RadDatePicker)
@@ -912,7 +907,7 @@ namespace AlriDor.WebControls
                                         }
                                         break;
                                 }
-                                webControl.Attributes.Add("onkeypress", "return fireFilterCommand('" + this.ClientID + "','" + filterColumn.UniqueName + "','" + CONTAINS + "',this, event);");
+                                webControl.Attributes.Add("onkeypress", "return fireFilterCommand('" + this.ClientID + "','" + filterColumn.UniqueName + "','" + filterFunction + "',this, event);");
                             }
                         }
                     }
@@ -1144,11 +1139,10 @@ namespace AlriDor.WebControls
 
                 if (scrollPage)
                 {
-                    // rowIndex / PageSize is integer division, so the page index is already
-                    // floored before the decimal conversion; with rowIndex 120 and PageSize 50 the
-                    // grid jumps to page 2. When no row matched, rowIndex is -1 and -1 / 50 gives
-                    // 0, so the first page is shown.
-                    gr.CurrentPageIndex = (int)Math.Truncate(Convert.ToDecimal(rowIndex / gr.MasterTableView.PageSize));
+                    // rowIndex / PageSize is integer division, so the page index is floored;
+                    // with rowIndex 120 and PageSize 50 the grid jumps to page 2. When no row
+                    // matched, rowIndex is -1 and -1 / 50 gives 0, so the first page is shown.
+                    gr.CurrentPageIndex = rowIndex / gr.MasterTableView.PageSize;
                 }
                 gr.Rebind();
 
@@ -1243,7 +1237,7 @@ namespace AlriDor.WebControls
 							{
                                 if (!string.IsNullOrEmpty(casCol.CurrentFilterValue?.Trim()))
                                 {
-                                    if (casCol.ItemTemplate is GridCasTemplateColumn casTemplateColl)
+                                    if (casCol.ItemTemplate is GridCasTemplateColumn casTemplate)
                                     {
                                         // The pattern matches integers or numbers with a decimal
                                         // comma; a colon splits "1:30" into two separate numbers,
@@ -1257,7 +1251,7 @@ namespace AlriDor.WebControls
                                             // "1:30" in hours-and-minutes mode or as "1,5"
                                             // otherwise.
                                             decimal minutes = decimal.Parse(match.Value, new CultureInfo("cs-CZ")) / 60;
-                                            if (casTemplateColl.VyjadreniCasu == VyjadreniCasuEnum.HodinyMinuty)
+                                            if (casTemplate.VyjadreniCasu == VyjadreniCasuEnum.HodinyMinuty)
                                             {
                                                 int hours = (int)minutes;
                                                 // The fractional hour is turned back into whole
@@ -1316,13 +1310,13 @@ namespace AlriDor.WebControls
 				// After each partial postback, the handler is attached again only when the grid
 				// has no command handler, so a handler already attached to the grid is not
 				// overwritten.
-				var regiCommand = @"<script type=""text/javascript"">Sys.WebForms.PageRequestManager.getInstance().add_endRequest(function () {var grid = $find('" + radGrid.ClientID + @"');if (grid) {var events = grid.get_events()._list;if (!events || !events.command) {grid.add_command(grid_CasOnCommand" + radGrid.ClientID + @");}}});</script>";
+				var attachCommandScript = @"<script type=""text/javascript"">Sys.WebForms.PageRequestManager.getInstance().add_endRequest(function () {var grid = $find('" + radGrid.ClientID + @"');if (grid) {var events = grid.get_events()._list;if (!events || !events.command) {grid.add_command(grid_CasOnCommand" + radGrid.ClientID + @");}}});</script>";
 				
 				// The script keys and the command function are per grid, so on a page with several
 				// grids that have time columns, each grid gets its own handler listing its columns.
 				if (!radGrid.Page.ClientScript.IsStartupScriptRegistered("onCasColumnCommandScript" + radGrid.ClientID))
 				{
-					radGrid.Page.ClientScript.RegisterStartupScript(typeof(GridCasColumn), "onCasColumnCommandScript" + radGrid.ClientID, regiCommand);
+					radGrid.Page.ClientScript.RegisterStartupScript(typeof(GridCasColumn), "onCasColumnCommandScript" + radGrid.ClientID, attachCommandScript);
 				}
 			}
 		}
