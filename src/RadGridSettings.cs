@@ -167,12 +167,12 @@ namespace AlriDor.WebControls
 
                     foreach (KeyValuePair<String, ColumnSetting> x in _columnsSettings)
                     {
-                        Telerik.Web.UI.GridColumn sort = grid.MasterTableView.GetColumn(x.Key);
+                        Telerik.Web.UI.GridColumn column = grid.MasterTableView.GetColumn(x.Key);
                         // Columns saved earlier but no longer in the grid are skipped.
-                        if (sort == null) continue;
+                        if (column == null) continue;
 
-                        sort.CurrentFilterFunction = (Telerik.Web.UI.GridKnownFunction)x.Value.function;
-                        sort.CurrentFilterValue = x.Value.value;
+                        column.CurrentFilterFunction = (Telerik.Web.UI.GridKnownFunction)x.Value.function;
+                        column.CurrentFilterValue = x.Value.value;
                     }
                 }
                 return true;

@@ -66,11 +66,11 @@ namespace AlriDor.WebControls
             panelCloseButton.Style.Add(HtmlTextWriterStyle.PaddingRight, "4px");
             panelCloseButton.Style.Add(HtmlTextWriterStyle.PaddingBottom, "4px");
 
-            ImageButton butt = new ImageButton();
-            butt.ImageUrl = "~/Images/close.png";
-            butt.Command += new CommandEventHandler(butt_Command);
+            ImageButton closeButton = new ImageButton();
+            closeButton.ImageUrl = "~/Images/close.png";
+            closeButton.Command += new CommandEventHandler(closeButton_Command);
 
-            panelCloseButton.Controls.Add(butt);
+            panelCloseButton.Controls.Add(closeButton);
 
             panelSearch.Controls.Add(panelCloseButton);
             panelSearch.BackColor = Color.White;
@@ -158,7 +158,7 @@ namespace AlriDor.WebControls
 
         }
 
-        private void butt_Command(object sender, CommandEventArgs e)
+        private void closeButton_Command(object sender, CommandEventArgs e)
         {
             // All three hide paths use the same key, so the hide script runs at most once per
             // response.

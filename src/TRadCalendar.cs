@@ -14,8 +14,8 @@ namespace AlriDor.WebControls
             {
                 DateTime odDate = DateTime.Now.Date.AddYears(-5);
                 DateTime doDate = DateTime.Now.Date.AddYears(5);
-                PlanovaciKalendar PlanKalendar = new PlanovaciKalendar(odDate);
-                PlanKalendar.VzlozSpecalniDnyDoKalendare(this, odDate, doDate);
+                PlanovaciKalendar planKalendar = new PlanovaciKalendar(odDate);
+                planKalendar.VzlozSpecalniDnyDoKalendare(this, odDate, doDate);
             }
         }
 

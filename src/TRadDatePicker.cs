@@ -93,8 +93,8 @@ namespace AlriDor.WebControls
                 // Same ten-year window of special days as TRadCalendar.
                 DateTime odDate = DateTime.Now.Date.AddYears(-5);
                 DateTime doDate = DateTime.Now.Date.AddYears(5);
-                PlanovaciKalendar PlanKalendar = new PlanovaciKalendar(odDate);
-                PlanKalendar.VzlozSpecalniDnyDoKalendare(this.Calendar, odDate, doDate);
+                PlanovaciKalendar planKalendar = new PlanovaciKalendar(odDate);
+                planKalendar.VzlozSpecalniDnyDoKalendare(this.Calendar, odDate, doDate);
 
                 if (_validace)
                 {

@@ -479,9 +479,9 @@ namespace AlriDor.WebControls
 
                     // The suffix letter is appended as its character code, e.g. "3.12b" gives
                     // "312" + "98" = "31298".
-                    int v4 = suffix;
+                    int suffixCode = suffix;
 
-                    return numberPart +  v4.ToString();
+                    return numberPart +  suffixCode.ToString();
                 }
             }
 
