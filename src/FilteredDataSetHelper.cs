@@ -17,10 +17,9 @@ namespace AlriDor.WebControls
         {
             DataView dataView = new DataView(table);
 
-            string sort = sortExpression;
-            if (!String.IsNullOrEmpty(sort))
+            if (!String.IsNullOrEmpty(sortExpression))
             {
-                dataView.Sort = sort;
+                dataView.Sort = sortExpression;
             }
 
             string filter = filterExpression;

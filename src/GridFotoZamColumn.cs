@@ -40,7 +40,7 @@ namespace AlriDor.WebControls
             {
                 // When photos are shown and no field is bound, this falls back to "os_cislo"; when
                 // photos are hidden it returns null.
-                return Pracovnik.ShowPhoto() ? this.DataImageUrlFields.ToList<string>().FirstOrDefault<string>() ?? ("os_cislo") : null;
+                return Pracovnik.ShowPhoto() ? this.DataImageUrlFields.FirstOrDefault() ?? "os_cislo" : null;
             }
             set
             {

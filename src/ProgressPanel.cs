@@ -108,7 +108,6 @@ namespace AlriDor.WebControls
             {
 
                 TableCell progCell = new TableCell();
-                progCell = new TableCell();
                 progCell.ID = "ProgressCell" + i.ToString();
                 progCell.BackColor = Color.Red;
                 progCell.Width = 5;

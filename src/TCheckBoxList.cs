@@ -44,8 +44,7 @@ namespace AlriDor.WebControls
                     {
                         // Convert.ToBoolean throws on a stored string that is neither "True" nor
                         // "False".
-                        bool value = Convert.ToBoolean(loadData);
-                        item.Selected = value;
+                        item.Selected = Convert.ToBoolean(loadData);
                     }
                 }
             }
@@ -83,7 +82,7 @@ namespace AlriDor.WebControls
                 {
                     return _selectedValues;
                 }
-                string Valuestring = "";
+                string valueString = "";
                 // Iterate through the Items collection and
                 // populate a string with the contents of the selected
                 // items.
@@ -92,13 +91,13 @@ namespace AlriDor.WebControls
                     // Store value
                     if (li.Selected)
                     {
-                        if (Valuestring.Length > 0)
-                            Valuestring += ",";
-                        Valuestring += li.Value;
+                        if (valueString.Length > 0)
+                            valueString += ",";
+                        valueString += li.Value;
                     }
                 }
 
-                return Valuestring;
+                return valueString;
             }
 
             set

@@ -45,8 +45,7 @@ namespace AlriDor.WebControls
                     {
                         // Stored text is "True" or "False" from SaveUserSetting. Any other
                         // non-empty text makes Convert.ToBoolean throw FormatException.
-                        bool check = Convert.ToBoolean(val);
-                        this.Checked = check;
+                        this.Checked = Convert.ToBoolean(val);
                     }
                 }
             }
@@ -84,7 +83,7 @@ namespace AlriDor.WebControls
             set { _resizeMode = value; }
         }
 
-        private Size? _backGroundSize
+        private Size? BackgroundSize
         {
             get
             {
@@ -175,13 +174,13 @@ namespace AlriDor.WebControls
             // narrower, so scaling is set.
             if (_resizeMode == BinaryImageResizeMode.Fit || _resizeMode == BinaryImageResizeMode.Stretch)
             {
-                if (_backGroundSize != null)
+                if (BackgroundSize != null)
                 {
                     if (this.Width.Type == UnitType.Pixel)
                     {
                         if (this.Height.Type == UnitType.Pixel)
                         {
-                            if (this.Width.Value < _backGroundSize.Value.Width || this.Height.Value < _backGroundSize.Value.Height)
+                            if (this.Width.Value < BackgroundSize.Value.Width || this.Height.Value < BackgroundSize.Value.Height)
                             {
                                 switch (_resizeMode)
                                 {

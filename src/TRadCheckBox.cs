@@ -49,8 +49,7 @@ namespace AlriDor.WebControls
                 {
                     // Stored text is "True" or "False". Any other non-empty text throws
                     // FormatException.
-                    bool check = Convert.ToBoolean(val);
-                    this.Checked = check;
+                    this.Checked = Convert.ToBoolean(val);
                 }
             }
         }
