@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AlriDor.WebControls.Tests
 {
-    /// <summary>Grid columns (jobs 8-10) on Site/Grid.aspx.</summary>
+    /// <summary>Grid columns on Site/Grid.aspx.</summary>
     public class ColumnTests
     {
         [Fact]
@@ -57,7 +57,7 @@ namespace AlriDor.WebControls.Tests
         }
     }
 
-    /// <summary>GridCasColumn (job 7); the only tests that set the parameter ZobrazeníČasu.</summary>
+    /// <summary>GridCasColumn; the only tests that set the parameter ZobrazeníČasu.</summary>
     public class GridCasTests
     {
         [Theory]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AlriDor.WebControls.Tests
 {
-    /// <summary>Date pickers, interval, calendar and calendar extender (jobs 17-20).</summary>
+    /// <summary>Date pickers, interval, calendar and calendar extender.</summary>
     public class DateTests
     {
         private static readonly string Today = DateTime.Today.ToString("d.M.yyyy", CultureInfo.InvariantCulture);
@@ -46,8 +46,8 @@ namespace AlriDor.WebControls.Tests
             Assert.Contains("datumOd=\"\" datumDo=\"\"", b.Html);
         }
 
-        // Issue 6, fault 5: the unlinked picker "plain" renders first and took the script's key; a second
-        // picker linked to another grid got no script of its own.
+        // The unlinked picker "plain" renders first; each picker linked to a grid still gets a script of
+        // its own.
         [Fact]
         public void EachGridLinkedPickerGetsItsOwnScript()
         {
@@ -77,7 +77,7 @@ namespace AlriDor.WebControls.Tests
             Assert.Contains("datumOd=\"\" datumDo=\"2024-03-20\"", b.Html);
         }
 
-        // Issue 6, fault 3: the interval had no SelectedDateChanged event for the page to subscribe to.
+        // The interval raises SelectedDateChanged for the page to subscribe to.
         [Fact]
         public void IntervalTellsThePageWhenADateChanges()
         {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AlriDor.WebControls.Tests
 {
-    /// <summary>TRadGrid (jobs 1-6) on Site/Grid.aspx: "grid" with KSGridType Vse, "grid2" plain.</summary>
+    /// <summary>TRadGrid on Site/Grid.aspx: "grid" with KSGridType Vse, "grid2" plain.</summary>
     public class GridTests
     {
         internal static string Grid1(string html) => html.Substring(0, html.IndexOf("<div id=\"grid2\""));

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AlriDor.WebControls.Tests
 {
-    /// <summary>Inputs that remember the user's choice (jobs 11-16).</summary>
+    /// <summary>Inputs that remember the user's choice.</summary>
     public class InputTests
     {
         private static bool Checked(string html, string id) =>
@@ -36,7 +36,7 @@ namespace AlriDor.WebControls.Tests
             Assert.Contains("KSMaster.NotifikaceInfo(\"Záznam byl uložen\")", b.Post("save2"));
         }
 
-        // Issue 6, fault 4: both buttons used one client function _notifikace. The apostrophe is escaped.
+        // Each button calls a client function of its own. The apostrophe is escaped.
         [Fact]
         public void TwoNotifyingButtonsEachCallTheirOwnClientFunction()
         {

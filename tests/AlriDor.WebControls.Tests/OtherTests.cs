@@ -10,7 +10,7 @@ using Xunit;
 
 namespace AlriDor.WebControls.Tests
 {
-    /// <summary>Validator, image, progress panel, employee search and the static helpers (jobs 21-27).</summary>
+    /// <summary>Validator, image, progress panel, employee search and the static helpers.</summary>
     public class OtherTests
     {
         [Fact]
