@@ -88,11 +88,9 @@ namespace AlriDor.WebControls
             // any other numeric type throws.
             if (((DataRowView)(dataItem).DataItem)[_polozka] != DBNull.Value)
             {
-                int? i = null;
-                if ( ((DataRowView)(dataItem).DataItem)[_polozka] != DBNull.Value )
-                    i = (int?)((DataRowView)(dataItem).DataItem)[_polozka];
+                int? i = (int?)((DataRowView)(dataItem).DataItem)[_polozka];
             
-                if (i != null && i.HasValue)
+                if (i.HasValue)
                 switch (VyjadreniCasu)
                 {
                         

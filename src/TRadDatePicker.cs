@@ -65,11 +65,10 @@ namespace AlriDor.WebControls
             // The SelectedDate setter clamps earlier dates up to this minimum.
             this.MinDate = new DateTime(1960, 1, 1);
 
-            string dateFormat_culture;
             // An app setting such as "DateFormat_cs-CZ" overrides the format; a missing or empty
             // setting keeps the default. The culture is read here in the constructor, so a culture
             // set later does not change which key is read.
-            dateFormat_culture = AppConfiguration.GetAppSetting<string>("DateFormat_" + this.Culture.Name, string.Empty);
+            string dateFormat_culture = AppConfiguration.GetAppSetting<string>("DateFormat_" + this.Culture.Name, string.Empty);
             if (dateFormat_culture != string.Empty)
             {
                 this.DateInput.DateFormat = dateFormat_culture;
